@@ -1,0 +1,72 @@
+using Framework.Commun;
+using GOLD;
+using System.Globalization;
+using System.Reflection;
+
+namespace ParseurDicoDR
+{
+    /// <summary>
+    /// Contient l'ensemble des méthodes pour créer un noeud DeclarationNonProduite
+    /// </summary>
+    public class NoeudFonctionDeclarationNonProduiteBuilder : INoeudBuilder
+    {
+        /// <summary>
+        ///  caracteres de chaine a supprimer pour recuperer la bonne chaine
+        /// </summary>
+        private char[] caracteresASupprimer = new char[] { '"' };
+
+        /// <summary>
+        /// Si la Rule est reconnu, le builder est significatif
+        /// </summary>
+        /// <param name="regle"> règle associé à la methode</param>
+        /// <returns>Si la règle est savoir contruite</returns>
+        public bool SaitConstruire(RuleConstantsEnum regle)
+        {
+            bool resultat = regle == RuleConstantsEnum.RULE_FONCTIONS_DECLARATIONNONPRODUITE_LPAREN_CHAINEALPHA_RPAREN;
+
+            return resultat;
+        }
+
+        /// <summary>
+        /// Construction d'un noeud
+        /// </summary>
+        /// <param name="reduction">reduction GOLD</param>
+        /// <param name="declaration">declaration courante</param>
+        /// <param name="ecran">ecran courant</param>
+        /// <param name="reference">reference courante</param>
+        /// <param name="typeAttendu">Type attendu du noeud</param>
+        /// <returns>BundleResult du noeud</returns>
+        public BundleResult<Noeud> Construire(Reduction reduction, string declaration, string ecran, string reference, TypeReferenceEnum typeAttendu)
+        {
+            // Keyword, left parenthesis, string literal and right parenthesis give four children.
+            int nombreTokenAttendu = 4;
+            BundleResult<Noeud> resultat = new BundleResult<Noeud>();
+
+            if (reduction.Count() == nombreTokenAttendu)
+            {
+                // The quoted string literal sits at index 2; Trim removes only double quotes at
+                // its two ends, so for example "ABC" in quotes gives ABC.
+                string nomDeclaration = reduction.get_Data(2).ToString().Trim(caracteresASupprimer);
+
+                // Nom reads "DeclarationProduite" here too, so Nom alone does not tell this node
+                // apart from the produced-declaration node.
+                resultat.Result = new NoeudFonctionDeclarationNonProduite()
+                {
+                    Declaration = declaration,
+                    Ecran = ecran,
+                    Reference = reference,
+                    Nom = "DeclarationProduite",
+                    Parametre = nomDeclaration,
+                    Type = TypeReferenceEnum.Valeur
+                };
+            }
+            else
+            {
+                // With a wrong child count, Result stays unset and only this error is added.
+                resultat.AjouterErreur(string.Format(CultureInfo.CurrentCulture, "Methode {0} : Le nombre d'enfants de la reduction ({1}) n'est pas celui attendu ({2})", MethodBase.GetCurrentMethod().Name, reduction.Count(), nombreTokenAttendu));
+            }
+
+            return resultat;
+        }
+    }
+}

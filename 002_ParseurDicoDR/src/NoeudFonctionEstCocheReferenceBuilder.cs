@@ -1,0 +1,82 @@
+using Framework.Commun;
+using GOLD;
+using System.Globalization;
+using System.Reflection;
+
+namespace ParseurDicoDR
+{
+    /// <summary>
+    ///  Contient l'ensemble des méthodes pour créer un noeud FonctionEstCocheReference
+    /// </summary>
+    public class NoeudFonctionEstCocheReferenceBuilder : INoeudBuilder
+    {
+        /// <summary>
+        /// Si la Rule est reconnu, le builder est significatif
+        /// </summary>
+        /// <param name="regle"> règle associé à la methode</param>
+        /// <returns>Si la règle est savoir contruite</returns>
+        public bool SaitConstruire(RuleConstantsEnum regle)
+        {
+            // Only the parenthesised form is matched; the bare form has its own builder.
+            bool resultat = regle == RuleConstantsEnum.RULE_FONCTIONS_ESTCOCHE_LPAREN_RPAREN;
+            return resultat;
+        }
+
+
+        /// <summary>
+        /// Construction d'un noeud
+        /// </summary>
+        /// <param name="reduction">reduction GOLD</param>
+        /// <param name="declaration">declaration courante</param>
+        /// <param name="ecran">ecran courant</param>
+        /// <param name="reference">reference courante</param>
+        /// <param name="typeAttendu">Type attendu du noeud</param>
+        /// <returns>BundleResult du noeud</returns>
+        public BundleResult<Noeud> Construire(Reduction reduction, string declaration, string ecran, string reference, TypeReferenceEnum typeAttendu)
+        {
+            // Keyword, left parenthesis, argument and right parenthesis give four children.
+            int nombreTokenAttendu = 4;
+            // The checked argument sits at index 2, between the two parentheses.
+            int numeroBooleen = 2;
+            BundleResult<Noeud> resultat = new BundleResult<Noeud>();
+
+            if (reduction.Count() == nombreTokenAttendu)
+            {
+                // The argument node is taken as already built, so its type is not checked to be
+                // Bool.
+                resultat.Result = new NoeudFonctionEstCocheReference()
+                {
+                    Declaration = declaration,
+                    Ecran = ecran,
+                    Reference = reference,
+                    Nom = "NoeudFonctionEstCocheReference",
+                    Parametre = reduction.ObtenirNoeudEnfant(numeroBooleen),
+                    Type = TypeReferenceEnum.Bool
+                };
+            }
+            else
+            {
+                // With a wrong child count, Result stays unset and only this error is added.
+                resultat.AjouterErreur(string.Format(CultureInfo.CurrentCulture, "Methode {0} : Le nombre d'enfants de la reduction ({1}) n'est pas celui attendu ({2})", MethodBase.GetCurrentMethod().Name, reduction.Count(), nombreTokenAttendu));
+            }
+
+            return resultat;
+        }
+
+        /// <summary>
+        /// Methode permettant une simplification de syntaxe  reduction[x].Data => récupérer reduction[x]
+        /// </summary>
+        /// <param name="reduction">Reduction Parent</param>
+        /// <param name="indice">Indice de  reduction[x].Data à récupérer</param>
+        /// <returns>Reduction[x].data</returns>
+        private static Noeud ObtenirReductionEnfant(Reduction reduction, int indice)
+        {
+            // The node is read from the Tag of the child reduction; Construire itself goes through
+            // reduction.ObtenirNoeudEnfant.
+            BundleResult<Noeud> resultat = reduction[indice].Data as Reduction != null ? (reduction[indice].Data as Reduction).Tag as BundleResult<Noeud> : null;
+
+            // A null resultat throws here.
+            return resultat.Result;
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace ParseurDicoDR
+{
+    /// <summary>
+    /// Function node whose operand is held in Expression.
+    /// </summary>
+    public class NoeudFonctionNomInvalide : NoeudFonction
+    {
+        public Noeud Expression { get; set; }
+    }
+}

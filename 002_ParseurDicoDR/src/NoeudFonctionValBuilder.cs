@@ -1,0 +1,73 @@
+using DataModel.GestionFonction;
+using Framework.Commun;
+using GOLD;
+using ParserDictionnaire.Commun;
+using ParserDictionnaire.Commun.Donnees;
+using System;
+using System.Globalization;
+using System.Reflection;
+
+namespace ParseurDicoDR
+{
+    /// <summary>
+    /// Builder d'un noeud <see cref="NoeudFonctionVal"/>
+    /// </summary>
+    public class NoeudFonctionValBuilder : INoeudBuilder
+    {
+        /// <summary>
+        /// Default ctor
+        /// </summary>
+        public NoeudFonctionValBuilder()
+        {
+        }
+
+        /// <summary>
+        /// Indique si ce builder sait construire pour une regle donnée
+        /// </summary>
+        /// <param name="regle">regle de production</param>
+        /// <returns>True si encapsulé, false sinon</returns>
+        public bool SaitConstruire(RuleConstantsEnum regle)
+        {
+            return
+                (regle == RuleConstantsEnum.RULE_FONCTIONS_VAL_LPAREN_RPAREN);
+        }
+
+        /// <summary>
+        /// On construit le noeud d'une reduction
+        /// </summary>
+        /// <param name="reduction">reduction de GOLD</param>
+        /// <param name="declaration">declaration de référence</param>
+        /// <param name="ecran">ecran de référence (peut etre nulle)</param>
+        /// <param name="reference">reference</param>
+        /// <param name="typeAttendu">type attendu</param>
+        /// <returns>Noeud construit (BundleResult)</returns>
+        public BundleResult<Noeud> Construire(Reduction reduction, string declaration, string ecran, string reference, TypeReferenceEnum typeAttendu)
+        {
+            // Four symbols: keyword, opening parenthesis, argument, closing parenthesis.
+            const int NOMBRE_ELEMENT_ATTENDU = 4;
+
+            BundleResult<Noeud> result = new BundleResult<Noeud>();
+
+            if (reduction.Count() == NOMBRE_ELEMENT_ATTENDU)
+            {
+                // The argument is stored without a type check; the result is typed Entier.
+                result.Result = new NoeudFonctionVal()
+                {
+                    Declaration = declaration,
+                    Ecran = ecran,
+                    Reference = reference,
+                    Nom = nameof(NoeudFonctionVal),
+                    Expression = reduction.ObtenirNoeudEnfant(2),
+                    Type = TypeReferenceEnum.Entier,
+                };
+            }
+            else
+            {
+                // A wrong count is reported in the bundle and Result stays null.
+                result.AjouterErreur(string.Format(CultureInfo.CurrentCulture, "Methode {0} : Le nombre d'enfants de la reduction ({1}) n'est pas celui attendu ({2})", MethodBase.GetCurrentMethod().Name, reduction.Count(), NOMBRE_ELEMENT_ATTENDU));
+            }
+
+            return result;
+        }
+    }
+}

@@ -1,0 +1,8 @@
+public class ConfigurationSurveillance
+{
+	public bool ComparaisonVersionStricte
+	{
+		get;
+		set;
+	}
+}

@@ -1,0 +1,10 @@
+namespace SELDANIX.Anomalies.Contrats
+{
+    /// <summary>
+    /// Supplies the health-check settings.
+    /// </summary>
+    public interface IFournisseurConfigurationSurveillance
+    {
+        ConfigurationSurveillance ObtenirConfigurationSurveillance();
+    }
+}
