@@ -131,7 +131,7 @@ namespace ParseurDicoDR
 
             // A parenthesised property reuses the node already built for its inner reduction, at
             // child index 1, instead of asking a builder.
-            if (reduction.Parent.TableIndex() == (int)RuleConstantsEnum.RULE_PARAMETRIZEDPROPRIETECLASSEOULIEN_LPAREN_RPAREN)
+            if (reduction.Parent.TableIndex() == (int)RuleConstantsEnum.RULE_FONCTIONS_LPAREN_RPAREN)
             {
                 bundleResult = new BundleResult<Noeud>() { Result = ((reduction[1].Data as Reduction).Tag as BundleResult<Noeud>).Result };
             }

@@ -12,10 +12,8 @@ namespace ParseurDicoDR
     {
         public bool SaitConstruire(RuleConstantsEnum regle)
         {
-            if (regle == RuleConstantsEnum.RULE_CONSTANTES_NUMBER ||
-                regle == RuleConstantsEnum.RULE_CONSTANTES_STRINGLITERAL ||
-                regle == RuleConstantsEnum.RULE_VALUE_NUMBER ||
-                regle == RuleConstantsEnum.RULE_VALUE_STRINGLITERAL)
+            if (RuleConstantsEnum.RULE_VALUE_RIEN <= regle &&
+                regle <= RuleConstantsEnum.RULE_VALUE_DECIMAL)
             {
                 return true;
             }

@@ -37,10 +37,8 @@ namespace ParseurDicoDR
 
         public bool SaitConstruire(RuleConstantsEnum regle)
         {
-            if (regle == RuleConstantsEnum.RULE_NOEUDELEMENTETATQUALIFICATEURPORTANT_STRINGLITERAL ||
-                regle == RuleConstantsEnum.RULE_NOEUDETATQUALITATIFELEMENTVARIABLE_STRINGLITERAL ||
-                regle == RuleConstantsEnum.RULE_NOEUDETATQUALITATIFELEMENTVARIABLE_PIPE_STRINGLITERAL ||
-                regle == RuleConstantsEnum.RULE_NOEUDETATQUALITATIFELEMENTVARIABLE_PIPE_RBRA)
+            if (RuleConstantsEnum.RULE_GRISEVISIBLEOBLIGATOIRE_ELEMENTINVISIBLE <= regle &&
+                regle <= RuleConstantsEnum.RULE_GRISEVISIBLEOBLIGATOIRE_ELEMENTNONOBLIGATOIRE)
             {
                 return true;
             }

@@ -15,8 +15,8 @@ namespace ParseurDicoDR
         public bool SaitConstruire(RuleConstantsEnum regle)
         {
             // Range checks depend on the numeric order of the enum values.
-            if (RuleConstantsEnum.RULE_NOEUDFONCTION_GRISERPROROGATION1SCI_LPAREN_STRINGLITERAL_COMMA_LBRA_RBRA_RPAREN <= regle && regle <= RuleConstantsEnum.RULE_NOEUDFONCTION_DOTATIONREPORTTRAVAUX_LPAREN_LBRA_RBRA_COMMA_NUMBER_COMMA_NUMBER_COMMA_STRINGLITERAL_COMMA_LBRA_RBRA_RPAREN ||
-                RuleConstantsEnum.RULE_NOEUDFONCTION_SITUATIONDECES_LPAREN_STRINGLITERAL_COMMA_STRINGLITERAL_RPAREN <= regle && regle <= RuleConstantsEnum.RULE_NOEUDFONCTION_SITUATIONDECES_LPAREN_LBRA_RBRA_COMMA_STRINGLITERAL_RPAREN)
+            if (RuleConstantsEnum.RULE_FONCTIONS_GRISERPROROGATION1SCI <= regle && regle <= RuleConstantsEnum.RULE_FONCTIONS_GRISERPROROGATIONPRU8 ||
+                regle == RuleConstantsEnum.RULE_FONCTIONS_SITUATIONDECES_LPAREN_RPAREN)
             {
                 return true;
             }

@@ -53,7 +53,7 @@ namespace ParseurDicoDR
             {
                 // The base class resolves the property at index 2 as an Adresse, using this
                 // declaration and the millesime given to the constructor.
-                Noeud parametre = ObtenirNoeudEnfant(reduction, 2, declaration, TypeReferenceEnum.Adresse);
+                NoeudReference parametre = ObtenirNoeudEnfant(reduction, 2, declaration, TypeReferenceEnum.Adresse);
 
                 // The node is a Bool test on the resolved address.
                 resultat.Result = new NoeudFonctionEstAdresseNonVide()

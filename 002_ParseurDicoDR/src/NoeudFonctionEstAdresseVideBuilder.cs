@@ -53,7 +53,7 @@ namespace ParseurDicoDR
             {
                 // The property at index 2 is resolved as an Adresse by the base class for this
                 // declaration.
-                Noeud parametre = ObtenirNoeudEnfant(reduction, 2, declaration, TypeReferenceEnum.Adresse);
+                NoeudReference parametre = ObtenirNoeudEnfant(reduction, 2, declaration, TypeReferenceEnum.Adresse);
 
                 resultat.Result = new NoeudFonctionEstAdresseVide()
                 {

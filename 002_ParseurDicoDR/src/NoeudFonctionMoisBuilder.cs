@@ -1,6 +1,5 @@
 using Framework.Commun;
 using GOLD;
-using ParserDictionnaire.Commun;
 using System;
 using System.Globalization;
 using System.Reflection;

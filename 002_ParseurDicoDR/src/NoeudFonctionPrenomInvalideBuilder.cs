@@ -1,8 +1,5 @@
-using DataModel.GestionFonction;
 using Framework.Commun;
 using GOLD;
-using ParserDictionnaire.Commun;
-using ParserDictionnaire.Commun.Donnees;
 using System;
 using System.Globalization;
 using System.Reflection;

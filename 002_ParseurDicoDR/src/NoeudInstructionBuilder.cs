@@ -1,6 +1,5 @@
 using Framework.Commun;
 using GOLD;
-using ParserDictionnaire.Commun;
 using System;
 using System.Globalization;
 using System.Linq;
@@ -37,13 +36,12 @@ namespace ParseurDicoDR
         /// <returns>Bundle (resultat=noeud, erreurs et warning eventuels)</returns>
         public BundleResult<Noeud> Construire(Reduction reduction, string declaration, string ecran, string reference, TypeReferenceEnum typeAttendu)
         {
-            // Two symbols; child 1 holds the instruction.
+            // Two symbols, three with Fin; child 1 holds the instruction.
             const int NOMBRE_ELEMENT_ATTENDU = 2;
 
             BundleResult<Noeud> result = new BundleResult<Noeud>();
 
-            // The literal 2 must stay equal to the constant used in the error message.
-            if (reduction.Count() == 2)
+            if (reduction.Count() == NOMBRE_ELEMENT_ATTENDU || reduction.Count() == NOMBRE_ELEMENT_ATTENDU + 1)
             {
                 result.Result = new NoeudInstructionSimple()
                 {

@@ -1,7 +1,6 @@
 using System;
 using Framework.Commun;
 using GOLD;
-using ParseurDicoDR.Commun;
 
 namespace ParseurDicoDR
 {
