@@ -64,6 +64,31 @@ namespace ParseurDicoDR
         /// Zero has no bits set, so a HasFlag(NonDefini) test is true for every value.
         /// </summary>
         NonDefini = 0, // vide
+
+        /// <summary>
+        /// Genre de la référence dans le dictionnaire (FournisseurParametrageReferences.Convertir) :
+        /// des bits au-dessus de ceux du type de donnée, qu'une opération (&amp;) entre deux types ignore.
+        /// </summary>
+        Different = 1 << 10,
+
+        NonDemarrage = 1 << 11,
+
+        ReferenceLiaisonHorsTableau = 1 << 12,
+
+        Nominative = 1 << 13,
+
+        Deprecie = 1 << 14,
+
+        Tableau = 1 << 15,
+
+        TypeSaisie = 1 << 16,
+
+        DependantCalcules = 1 << 17,
+
+        /// <summary>
+        /// Booléen produit par un calcul (formule d'anomalie) : garde le bit de Bool.
+        /// </summary>
+        BooleenCalcule = Bool | 1 << 18,
     }
 
     public enum TypeReferenceReelEnum
@@ -90,6 +115,25 @@ namespace ParseurDicoDR
         /// <summary>
         /// Set to -1, so default(TypeReferenceReelEnum) is Valeur (0), not this member.
         /// </summary>
-        NoOnDefini = -1 // par défaut
+        NoOnDefini = -1, // par défaut
+
+        /// <summary>
+        /// Genre de la référence dans le dictionnaire, converti par FournisseurParametrageReferences.Convertir.
+        /// Les valeurs évitent celles des types (0 à 18).
+        /// </summary>
+        Calcule = 100,
+        DependantCalculEtEcran,
+        DependantCalcule,
+        DependantCalcules,
+        DependantEcran,
+        DependantEcranEtDeclaration,
+        DependanteDeclaration,
+        DependantNonCalcule,
+        EnErreur,
+        NonApplicable,
+        NonValue,
+        NonValueEcran,
+        ReferenceLien,
+        ReferenceLienGenere
     }
 }

@@ -13,7 +13,6 @@ using Microsoft.AspNetCore.Http;
 using Microsoft.Extensions.Configuration;
 using System.Threading.Tasks;
 using FirebirdSql.Data.FirebirdClient;
-using Framework.Session.Services;
 using Newtonsoft.Json;
 using System.Security.Cryptography;
 using System.Text;

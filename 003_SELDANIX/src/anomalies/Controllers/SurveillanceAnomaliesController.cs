@@ -51,7 +51,7 @@ namespace SELDANIX.anomalies.Controllers
                 {
 	                // sauvegarder la connexion en fichier json
 	                JsonSerializer serialiseur = new JsonSerializer();
-	                File.WriteAllText(Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location),"connexionReference.json"), JsonConvert.SerializeObject(connexionCommunReference));
+	                System.IO.File.WriteAllText(Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location),"connexionReference.json"), JsonConvert.SerializeObject(connexionCommunReference));
                 }
                 
                 var parametrageAnomalie =this.fournisseursParametrageAnomaliesEnregistres.First(f => f.SaitTraiter(millesime));
@@ -94,7 +94,7 @@ namespace SELDANIX.anomalies.Controllers
 					this.logger.LogInformation("repertoire base commun : {0}", connexionCommunReference.Repertoire);
 					// sauvegarder la connexion en fichier json
 					JsonSerializer serialiseur = new JsonSerializer();
-					File.WriteAllText(Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location),"connexionReference.json"), JsonConvert.SerializeObject(connexionCommunReference));
+					System.IO.File.WriteAllText(Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location),"connexionReference.json"), JsonConvert.SerializeObject(connexionCommunReference));
 				}
                 
 				var parametrageAnomalie =this.fournisseursParametrageAnomaliesEnregistres.First(f => f.SaitTraiter(millesime));
@@ -130,16 +130,16 @@ namespace SELDANIX.anomalies.Controllers
 			bool retour = true;
 			var dossierAssembly = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
 			ConnexionCommunReference connexionReference = null;
-			if (File.Exists(Path.Combine(dossierAssembly,"connexionReference.json")))
+			if (System.IO.File.Exists(Path.Combine(dossierAssembly,"connexionReference.json")))
 			{
 				JsonSerializer serialiseur = new JsonSerializer();
 				// lire la connexion reference stockee pour le service d'anomalies
-				connexionReference = JsonConvert.DeserializeObject<ConnexionCommunReference>(File.ReadAllText(Path.Combine(dossierAssembly,"connexionReference.json")));
+				connexionReference = JsonConvert.DeserializeObject<ConnexionCommunReference>(System.IO.File.ReadAllText(Path.Combine(dossierAssembly,"connexionReference.json")));
 				this.GenererInformationsConnexion(out var connexionCourante);
 				if (connexionCourante != null)
 				{
 					connexionCourante.Repertoire = Base64Conversions.DecodeHexa(connexionCourante.Repertoire);
-					File.WriteAllText(Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location),"connexionReference.json"), JsonConvert.SerializeObject(connexionCourante));
+					System.IO.File.WriteAllText(Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location),"connexionReference.json"), JsonConvert.SerializeObject(connexionCourante));
 					retour = connexionReference.Serveur.Equals(connexionCourante.Serveur, StringComparison.OrdinalIgnoreCase) &&
 					         connexionReference.Repertoire.Equals(connexionCourante.Repertoire, StringComparison.OrdinalIgnoreCase) &&
 					         connexionReference.Mono.Equals(connexionCourante.Mono, StringComparison.OrdinalIgnoreCase) &&

@@ -4,7 +4,6 @@ using Framework.Commun;
 using Framework.Commun.Config;
 using Framework.Data;
 using Framework.Data.DAL;
-using Framework.Logging;
 using ParseurDicoDR;
 using SELDANIX.Anomalies.Contrats;
 
@@ -19,8 +18,8 @@ namespace SELDANIX.Anomalies.Implementations
             millesimeTraite = millesime;
 
             // These column names must match the aliases in the query.
-            AjouterMappage(typeof(ParametrageListe), new Dictionary<string, string>() { { nameof(ParametrageListe.Cle), "ParametrageListeCle" }, { nameof(ParametrageListe.Nom), "ParametrageListeNom" } }, new List<string>() { nameof(ParametrageListe.Cle) });
-            AjouterMappage(typeof(ReferenceDansListe), new Dictionary<string, string>() { { nameof(ReferenceDansListe.Cle), "ReferenceDansListeCle" }, { nameof(ReferenceDansListe.Nom), "ReferenceDansListeNom" } }, new List<string>() { nameof(ReferenceDansListe.Cle) });
+            AjouterMappage(typeof(ParametrageListe), new Dictionary<string, string>() { { "ParametrageListeCle", nameof(ParametrageListe.Cle) }, { "ParametrageListeNom", nameof(ParametrageListe.Nom) } }, new List<string>() { nameof(ParametrageListe.Cle) });
+            AjouterMappage(typeof(ReferenceDansListe), new Dictionary<string, string>() { { "ReferenceDansListeCle", nameof(ReferenceDansListe.Cle) }, { "ReferenceDansListeNom", nameof(ReferenceDansListe.Nom) } }, new List<string>() { nameof(ReferenceDansListe.Cle) });
         }
         public BundleResult<IEnumerable<ParametrageListe>> ObtenirTousLesParametrageListe()
         {

@@ -1,7 +1,5 @@
 using Framework.Commun;
 using ParseurDicoDR;
-using ParseurDicoDR.Helpers;
-using ParseurDicoDR.Semantique;
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -36,6 +34,14 @@ namespace SELDANIX.Anomalies.Implementations
             this.fournisseurParametrageReferences = fournisseurParametrageReferences;
             this.serviceProvider = serviceProvider;
             this.Initialiser();
+        }
+
+        /// <summary>
+        /// Les formules sont compilées pour 2019, le seul millésime servi.
+        /// </summary>
+        public bool SaitTraiter(int millesime)
+        {
+            return millesime == 2019;
         }
 
         protected class DependanceReferenceComparer : IEqualityComparer<DependanceReference>
@@ -109,7 +115,7 @@ namespace SELDANIX.Anomalies.Implementations
                             var resultatFormuleCalcul = Compilateur.Compiler(2019, declaration, "null", dto.Nom, dto.FormuleCalcul, dto.Type);
                             if (resultatFormuleCalcul.IsOk)
                             {
-                                dicoFormulesCompilees[declaration][Tuple.Create("null", reference)].Add(RoleFormuleEnum.FormuleCalcul, resultatFormuleCalcul.Result);
+                                dicoFormulesCompilees[declaration][Tuple.Create("null", reference)].Add(RoleFormuleEnum.Calcul, resultatFormuleCalcul.Result);
                                 ///// extraction dependances
                                 var extracteur = new Extracteur();
                                 var referencesLiees = extracteur.ExtraireDependances(resultatFormuleCalcul.Result);
@@ -142,46 +148,46 @@ namespace SELDANIX.Anomalies.Implementations
                         }
                         else
                         {
-                            dicoFormulesCompilees[declaration][Tuple.Create("null", reference)].Add(RoleFormuleEnum.FormuleCalcul, null);
+                            dicoFormulesCompilees[declaration][Tuple.Create("null", reference)].Add(RoleFormuleEnum.Calcul, null);
                         }
 
                         if (dto.FormuleGrise != null)
                         {
-                            var resultat = Compilateur.Compiler(2019, declaration, "null", reference, dto.FormuleGrise, TypeReferenceEnum.Booleen);
+                            var resultat = Compilateur.Compiler(2019, declaration, "null", reference, dto.FormuleGrise, TypeReferenceEnum.Bool);
                             if (resultat.IsOk)
                             {
-                                this.dicoFormulesCompilees[declaration][Tuple.Create("null", reference)].Add(RoleFormuleEnum.FormuleGrise, resultat.Result);
+                                this.dicoFormulesCompilees[declaration][Tuple.Create("null", reference)].Add(RoleFormuleEnum.Active, resultat.Result);
                             }
                         }
                         else
                         {
-                            this.dicoFormulesCompilees[declaration][Tuple.Create("null", reference)].Add(RoleFormuleEnum.FormuleGrise, null);
+                            this.dicoFormulesCompilees[declaration][Tuple.Create("null", reference)].Add(RoleFormuleEnum.Active, null);
                         }
 
                         if (dto.FormuleObligatoire != null)
                         {
-                            var resultat = Compilateur.Compiler(2019, declaration, "null", reference, dto.FormuleObligatoire, TypeReferenceEnum.Booleen);
+                            var resultat = Compilateur.Compiler(2019, declaration, "null", reference, dto.FormuleObligatoire, TypeReferenceEnum.Bool);
                             if (resultat.IsOk)
                             {
-                                this.dicoFormulesCompilees[declaration][Tuple.Create("null", reference)].Add(RoleFormuleEnum.FormuleObligatoire, resultat.Result);
+                                this.dicoFormulesCompilees[declaration][Tuple.Create("null", reference)].Add(RoleFormuleEnum.Obligatoire, resultat.Result);
                             }
                         }
                         else
                         {
-                            this.dicoFormulesCompilees[declaration][Tuple.Create("null", reference)].Add(RoleFormuleEnum.FormuleObligatoire, null);
+                            this.dicoFormulesCompilees[declaration][Tuple.Create("null", reference)].Add(RoleFormuleEnum.Obligatoire, null);
                         }
 
                         if (dto.FormuleVisible != null)
                         {
-                            var resultat = Compilateur.Compiler(2019, declaration, "null", reference, dto.FormuleVisible, TypeReferenceEnum.Booleen);
+                            var resultat = Compilateur.Compiler(2019, declaration, "null", reference, dto.FormuleVisible, TypeReferenceEnum.Bool);
                             if (resultat.IsOk)
                             {
-                                this.dicoFormulesCompilees[declaration][Tuple.Create("null", reference)].Add(RoleFormuleEnum.FormuleVisible, resultat.Result);
+                                this.dicoFormulesCompilees[declaration][Tuple.Create("null", reference)].Add(RoleFormuleEnum.Visible, resultat.Result);
                             }
                         }
                         else
                         {
-                            this.dicoFormulesCompilees[declaration][Tuple.Create("null", reference)].Add(RoleFormuleEnum.FormuleVisible, null);
+                            this.dicoFormulesCompilees[declaration][Tuple.Create("null", reference)].Add(RoleFormuleEnum.Visible, null);
                         }
                     }
                 }

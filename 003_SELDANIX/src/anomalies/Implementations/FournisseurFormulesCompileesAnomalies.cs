@@ -1,6 +1,4 @@
 using ParseurDicoDR;
-using ParseurDicoDR.Helpers;
-using ParseurDicoDR.Semantique;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -42,7 +42,7 @@ namespace SELDANIX.Anomalies.Implementations
 
 		/// <summary>
 		/// Maps the stored reference type onto TypeReferenceEnum flags; any value not listed maps
-		/// to Undefined.
+		/// to NonDefini.
 		/// </summary>
 		private static TypeReferenceEnum Convertir(TypeReferenceReelEnum valeur)
 		{
@@ -64,7 +64,7 @@ namespace SELDANIX.Anomalies.Implementations
 				case TypeReferenceReelEnum.EnErreur:
 					return (TypeReferenceEnum)(TypeReferenceEnum.Deprecie);
 				case TypeReferenceReelEnum.NonApplicable:
-					return TypeReferenceEnum.Undefined;
+					return TypeReferenceEnum.NonDefini;
 				case TypeReferenceReelEnum.NonValue:
 				// These raw values have no named member and are grouped with NonValue.
 				case (TypeReferenceReelEnum)10:
@@ -79,7 +79,7 @@ namespace SELDANIX.Anomalies.Implementations
 				case TypeReferenceReelEnum.ReferenceLienGenere:
 					return (TypeReferenceEnum)(TypeReferenceEnum.Tableau | TypeReferenceEnum.TypeSaisie);
 			}
-			return TypeReferenceEnum.Undefined;
+			return TypeReferenceEnum.NonDefini;
 		}
 
 
@@ -194,7 +194,9 @@ namespace SELDANIX.Anomalies.Implementations
 			var f = dataStoreParametrage.ObtenirListeParametrage();
 			foreach (var refe in f.Result)
 			{
-				refe.Type = Convertir(refe.TypeReference);
+				// The kind flags are added to the data type read from the store, which the
+				// builders and visitors type the reference nodes with.
+				refe.Type |= Convertir(refe.TypeReference);
 				// TryAdd creates the inner dictionary only for the first field of each
 				// declaration; the tuple key ignores case with ordinal rules.
 				dicoReferences.TryAdd(refe.Declaration, new Dictionary<Tuple<string, string>, ParametrageReferenceComplet>(

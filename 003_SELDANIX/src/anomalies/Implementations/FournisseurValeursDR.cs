@@ -279,7 +279,7 @@ namespace SELDANIX.Anomalies.Implementations
                     }
 
                     var a = referenceValorisee.ValeurCalcul as Adresse;
-                    if (type == TypeReferenceEnum.TypeAdresse && a != null)
+                    if (type == TypeReferenceEnum.Adresse && a != null)
                     {
                         // extract pays
                         return new BundleResult<object> { Result = a.Pays.Value };

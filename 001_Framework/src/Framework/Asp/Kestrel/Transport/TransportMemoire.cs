@@ -75,7 +75,7 @@ namespace Framework.Asp.Kestrel.Transport
         /// </summary>
         private async Task HandleConnection(InMemoryTransportConnection transportConnection)
         {
-            var middlewareTask = connectionDispatcher.OnConnection(transportConnection);
+            var middlewareTask = Task.Run(() => connectionDispatcher.OnConnection(transportConnection));
 
             await CancellationTokenAsTask(transportConnection.ConnectionClosed).ConfigureAwait(false);
 

@@ -1,6 +1,6 @@
 namespace Valvidex.Framework.Commun.Monitoring
 {
-    using System.Threading.Tasks;
+    using global::System.Threading.Tasks;
     using Microsoft.AspNetCore.Http;
     using Microsoft.Extensions.Logging;
 
@@ -23,7 +23,7 @@ namespace Valvidex.Framework.Commun.Monitoring
             {
                 await next(context).ConfigureAwait(false);
             }
-            catch (System.Exception e)
+            catch (global::System.Exception e)
             {
                 logger.LogError(e, e.Message);
                 // Rethrowing keeps the original stack and lets later handlers still build the

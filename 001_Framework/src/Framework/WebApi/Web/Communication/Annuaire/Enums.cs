@@ -19,6 +19,7 @@ namespace Framework.WebApi.Web.Communication.Annuaire
         NotSet,
         Tcp,
         Memoire,
-        TestServer
+        TestServer,
+        Unix
     }
 }
