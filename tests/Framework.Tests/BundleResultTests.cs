@@ -32,13 +32,13 @@ namespace Framework.Tests
         }
 
         [Fact]
-        public void UneInformationEstMoinsGraveQuUnAvertissement()
+        public void UneInformationNeDegradePasLeStatut()
         {
             var resultat = new BundleResult<int>();
             resultat.Erreurs.Add(new Erreur { Gravite = NiveauErreurEnum.Information, Message = "i" });
 
-            Assert.True(resultat.Status < NiveauErreurEnum.Warning);
-            Assert.False(resultat.IsOk);
+            Assert.Equal(NiveauErreurEnum.Ok, resultat.Status);
+            Assert.True(resultat.IsOk);
         }
 
         [Fact]

@@ -7,6 +7,7 @@ using System.Linq;
 using ParseurDicoDR;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.Logging;
 using SELDANIX.Anomalies;
 using SELDANIX.Anomalies.Contrats;
 using System.IO;
@@ -48,8 +49,21 @@ namespace SELDANIX.IHMPAR
                 IFournisseurParametrageReferences fournisseurReferences = (IFournisseurParametrageReferences)host.Services.GetService(typeof(IFournisseurParametrageReferences));
                 var fournisseurFormules = (IEnumerable<IFournisseurFormulesCompileesAnomalies>)host.Services.GetServices(typeof(IFournisseurFormulesCompileesAnomalies));
                 // Preloads the first formula provider that handles 2019 without blocking startup;
-                // First throws inside the task if no provider reports that it handles that year.
-                var t = new System.Threading.Tasks.Task(() => { fournisseurFormules.First(f => f.SaitTraiter(2019)).Initialiser(); });
+                // First throws inside the task, where it is logged, if no provider reports that it handles that year.
+                var logger = host.Services.GetRequiredService<ILoggerFactory>().CreateLogger(typeof(Program));
+                var t = new System.Threading.Tasks.Task(() =>
+                {
+                    logger.LogInformation("Préchargement des formules des anomalies 2019");
+                    try
+                    {
+                        fournisseurFormules.First(f => f.SaitTraiter(2019)).Initialiser();
+                        logger.LogInformation("Formules des anomalies 2019 préchargées");
+                    }
+                    catch (Exception e)
+                    {
+                        logger.LogError(e, "Echec du préchargement des formules des anomalies 2019");
+                    }
+                });
                 t.Start();
                 if (isService)
                     host.RunAsCustomService();

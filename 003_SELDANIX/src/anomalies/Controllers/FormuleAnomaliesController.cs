@@ -64,6 +64,10 @@ namespace SELDANIX.anomalies.Controllers
 			return new BundleResult<IEnumerable<ParametrageAnomalie>>{Result = retour};
 		}
 	
+		// Both controllers share the "anomalies" route: IsAlive is served by SurveillanceAnomaliesController only.
+		[NonAction]
+		public override System.Net.Http.HttpResponseMessage IsAlive() => base.IsAlive();
+
 		[HttpGet("{nomEcran}")]
 		public BundleResult<IEnumerable<ParametrageAnomalie>> Get(string nomEcran)
 		{

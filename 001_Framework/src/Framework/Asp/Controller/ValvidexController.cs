@@ -42,7 +42,7 @@ namespace Framework.Asp.Controller
         /// </summary>
         [HttpGet]
         [Route("IsAlive")]
-        public HttpResponseMessage IsAlive()
+        public virtual HttpResponseMessage IsAlive()
         {
             // Every derived controller exposes IsAlive, and because of the class-level Authorize,
             // callers must still be authenticated.
