@@ -59,9 +59,10 @@ namespace ParseurDicoDR
             BundleResult<Noeud> result = new BundleResult<Noeud>();
             List<string> listeReferencesAVerifier = null;
 
-            // Unlike the other builders, Nom is not set on this node.
+            // Nom is set as on the other function nodes: visitors matching functions by name read it.
             NoeudFonctionSommeCases noeudFonctionSommeCases = new NoeudFonctionSommeCases()
             {
+                Nom = nameof(NoeudFonctionSommeCases),
                 Declaration = declaration,
                 References = new List<NoeudReference>(),
                 Type = TypeReferenceEnum.Entier,

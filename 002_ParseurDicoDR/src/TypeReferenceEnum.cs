@@ -89,6 +89,11 @@ namespace ParseurDicoDR
         /// Booléen produit par un calcul (formule d'anomalie) : garde le bit de Bool.
         /// </summary>
         BooleenCalcule = Bool | 1 << 18,
+
+        /// <summary>
+        /// Référence d'une adresse dont la valeur lue est le pays (FournisseurValeursDR).
+        /// </summary>
+        TypeAdresse = 1 << 19,
     }
 
     public enum TypeReferenceReelEnum

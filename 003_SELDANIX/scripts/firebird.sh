@@ -2,8 +2,9 @@
 # Installs, configures and starts Firebird 3 (Debian's firebird3.0-server) on 127.0.0.1:30052 with
 # SYSDBA/masterkey, the values the service names, then creates the Dossier and COMMUN databases from
 # base/dossier.sql and base/commun.sql (schema and a small data set).
-# The service opens COMMUN as "<folder of its assembly>\COMMUN.FDB": for each output folder given (by
-# default the service's and its tests' Debug folders) a Firebird alias maps that name to COMMUN.FDB.
+# The service opens COMMUN as "<folder of its assembly>\COMMUN.FDB", or "<Repertoire>\COMMUN.FDB" once
+# connexionReference.json names one: for each output folder given (by default the service's and its
+# tests' Debug folders), and for the databases' folder, a Firebird alias maps that name to COMMUN.FDB.
 # usage: scripts/firebird.sh [output folder ...]
 set -euo pipefail
 seldanix=$(cd "$(dirname "$0")/.." && pwd)
@@ -51,7 +52,7 @@ done
 if [ $# -eq 0 ]; then
   set -- "$seldanix/bin/Debug/net10.0" "$seldanix/../tests/SELDANIX.Tests/bin/Debug/net10.0"
 fi
-for dossier in "$@"; do
+for dossier in "$@" "$donnees"; do
   dossier=$(realpath -m "$dossier")
   alias="$dossier\\COMMUN.FDB"
   grep -qxF "$alias = $donnees/COMMUN.FDB" $conf/databases.conf || echo "$alias = $donnees/COMMUN.FDB" >> $conf/databases.conf

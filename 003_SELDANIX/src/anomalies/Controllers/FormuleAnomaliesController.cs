@@ -72,7 +72,7 @@ namespace SELDANIX.anomalies.Controllers
 		public BundleResult<IEnumerable<ParametrageAnomalie>> Get(string nomEcran)
 		{
 			IEnumerable<ParametrageAnomalie> anomaliesAEvaluer;
-			this.fournisseurParametrageAnomalies.ObtenirParametragePourToutesLesAnomalies(out anomaliesAEvaluer);
+			fournisseursParametrageAnomaliesEnregistres.First(f => f.SaitTraiter(2019)).ObtenirParametragePourToutesLesAnomalies(out anomaliesAEvaluer);
 			var resultat = new BundleResult<IEnumerable<ParametrageAnomalie>>();
 			resultat.AjouterAvertissement(string.Format(CultureInfo.InvariantCulture,"il est {0}, je suis en vie", DateTime.Now.ToLongTimeString()));
 			resultat.Result = anomaliesAEvaluer.Where(p => p.EcranSource == nomEcran).OrderByDescending(k => k.CodeMetier);

@@ -56,7 +56,11 @@ namespace SELDANIX.Anomalies.Implementations
                 foreach (var parametrage in paramsAnomalies)
                 {
                     var compilationResult = this.compilateur.Compiler(this.millesimeTraite, BidouillesOutil.ObtenirNomDeclarationDepuisCodeDeclarationPourAnomalies(parametrage.DeclarationId), string.Empty, parametrage.Id.ToString(CultureInfo.InvariantCulture), parametrage.Formule, TypeReferenceEnum.BooleenCalcule);
-                    this.dicoFormulesCompileesAnomalies.TryAdd(parametrage.Id, compilationResult.Result);
+                    // A formula that does not compile is left out, so that ObtenirFormuleCompileePourAnomalie reports it.
+                    if (compilationResult.IsOk)
+                    {
+                        this.dicoFormulesCompileesAnomalies.TryAdd(parametrage.Id, compilationResult.Result);
+                    }
                 }
             }
             this.etatInitialisation = false;

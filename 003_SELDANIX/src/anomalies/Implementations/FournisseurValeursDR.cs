@@ -241,7 +241,8 @@ namespace SELDANIX.Anomalies.Implementations
 
         public BundleResult<object> ObtenirUneValeurSaisie(string declaration, string reference, NoeudReferenceSaisie noeudAsReferenceSaisie)
         {
-            return ObtenirUneValeurSaisie(declaration, reference, noeudAsReferenceSaisie.Type);
+            // A reference without a Calcul formula has no compiled node: its value is read untyped.
+            return ObtenirUneValeurSaisie(declaration, reference, noeudAsReferenceSaisie?.Type ?? TypeReferenceEnum.NonDefini);
         }
 
         public BundleResult<object> ObtenirUneValeurSaisie(string declaration, string reference, TypeReferenceEnum type)
@@ -279,7 +280,7 @@ namespace SELDANIX.Anomalies.Implementations
                     }
 
                     var a = referenceValorisee.ValeurCalcul as Adresse;
-                    if (type == TypeReferenceEnum.Adresse && a != null)
+                    if (type == TypeReferenceEnum.TypeAdresse && a != null)
                     {
                         // extract pays
                         return new BundleResult<object> { Result = a.Pays.Value };

@@ -1,0 +1,132 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Framework.Commun;
+using Microsoft.AspNetCore.Http;
+using Microsoft.Extensions.DependencyInjection;
+using ParseurDicoDR;
+using Xunit;
+
+namespace SELDANIX.Tests
+{
+    /// <summary>
+    /// The evaluation rules, through the Compilateur, Evaluateur and providers that Startup registers,
+    /// within a request scope on the declaration "DUPONT JEAN" of the data set.
+    /// </summary>
+    [Collection(nameof(Service))]
+    public sealed class ReglesTests : IDisposable
+    {
+        private readonly IServiceScope portee;
+        private readonly ICompilateur compilateur;
+        private readonly IEvaluateur evaluateur;
+
+        public ReglesTests(Service service)
+        {
+            var contexte = new DefaultHttpContext();
+            contexte.Request.Headers["RepertoireDossier"] = Service.BaseDossier;
+            service.Services.GetRequiredService<IHttpContextAccessor>().HttpContext = contexte;
+            portee = service.Services.CreateScope();
+            compilateur = portee.ServiceProvider.GetRequiredService<ICompilateur>();
+            evaluateur = portee.ServiceProvider.GetServices<IEvaluateur>().First(e => e.SaitTraiter(2019));
+            portee.ServiceProvider.GetServices<IFournisseurValeurs>().First(f => f.SaitTraiter(2019)).Initialiser("DUPONT JEAN");
+        }
+
+        public void Dispose() => portee.Dispose();
+
+        private BundleResult<object> Evaluer(string formule)
+        {
+            var noeud = compilateur.Compiler(2019, "D2042", "", "TEST", formule, TypeReferenceEnum.BooleenCalcule);
+            Assert.True(noeud.IsOk, string.Join(" | ", noeud.Erreurs.Select(e => e.Message)));
+            return evaluateur.Evaluer(noeud.Result);
+        }
+
+        private object Valeur(string formule)
+        {
+            var resultat = Evaluer(formule);
+            Assert.True(resultat.IsOk, formule + " : " + string.Join(" | ", resultat.Erreurs.Select(e => e.Message)));
+            return resultat.Result;
+        }
+
+        [Fact]
+        public void LesOperateursSuiventLeTypeDeLeursOperandes()
+        {
+            Assert.Equal(34000m, Convert.ToDecimal(Valeur("AAJ1 + AAJ2")));
+            Assert.Equal(22000m, Convert.ToDecimal(Valeur("AAJ1 - AAJ2 * 2")));
+            Assert.Equal(7500m, Convert.ToDecimal(Valeur("AAJ1 / 4")));
+            Assert.Equal(true, Valeur("AAJ1 > 25000 ET AAJ2 <= 4000 ET AAJ1 <> AAJ2"));
+            Assert.Equal(true, Valeur("AAJ1 < 100 OU non (AAJ2 >= 5000)"));
+            Assert.Equal(true, Valeur("AAN1 = \"Jean Dupont\""));
+            Assert.Equal(-4000m, Convert.ToDecimal(Valeur("-AAJ2")));
+            // A calculated reference is evaluated through its own formula.
+            Assert.Equal(true, Valeur("REVENUS = 34000"));
+        }
+
+        [Fact]
+        public void UneOperationSurDesTypesIncompatiblesEstUneErreur()
+        {
+            var resultat = Evaluer("AAN1 + AAJ1");
+
+            Assert.False(resultat.IsOk);
+        }
+
+        [Fact]
+        public void LesFormesSiAlors()
+        {
+            Assert.Equal(1m, Convert.ToDecimal(Valeur("Resultat = si EstCoche(AAB1) alors 1 sinon 2")));
+            Assert.Equal(2m, Convert.ToDecimal(Valeur("si AAJ1 > 50000 alors Resultat = 1 sinon Resultat = 2 fin")));
+            Assert.Null(Valeur("si AAJ1 > 50000 alors Resultat = 1 fin"));
+            Assert.Equal(3m, Convert.ToDecimal(Valeur("si AAJ1 > 50000 alors Resultat = 1 sinon si AAJ2 > 1 alors Resultat = 3 fin fin")));
+        }
+
+        [Fact]
+        public void LesFonctionsDeDate()
+        {
+            Assert.Equal(1980, Convert.ToInt32(Valeur("Annee(AAF1)")));
+            Assert.Equal(12, Convert.ToInt32(Valeur("Mois(AAF1)")));
+            Assert.Equal(5, Convert.ToInt32(Valeur("Jour(AAF1)")));
+            Assert.Equal(true, Valeur("AAF1 < Date(\"01/01/1990\")"));
+            // DateReference() is 01/01/2018.
+            Assert.Equal(38, Convert.ToInt32(Valeur("DiffAnnee(DateReference(); AAF1)")));
+        }
+
+        [Fact]
+        public void LesFonctionsDAdresseDeCrudDeListeEtDeCase()
+        {
+            Assert.Equal(true, Valeur("EstRempliAdresse(AAR1)"));
+            Assert.Equal(false, Valeur("EstAdresseVide(AAR1)"));
+            Assert.Equal("75001", Valeur("ADRESSEN.CP"));
+            Assert.Equal(2, Convert.ToInt32(Valeur("NombreDetailCrud(AAV1)")));
+            Assert.Equal(34000m, Convert.ToDecimal(Valeur("SommeCases(SALAIRES)")));
+            Assert.Equal(2, Convert.ToInt32(Valeur("NbCasesSaisies(AAJ1;AAJ2;AAV1)")));
+            Assert.Equal(true, Valeur("EstCoche(AAB1)"));
+            Assert.Equal(false, Valeur("EstNonCoche AAB1"));
+            Assert.Equal(true, Valeur("DeclarationProduite(\"2042\") ET non DeclarationProduite(\"2044\")"));
+        }
+
+        [Fact]
+        public void LesEtatsDUnElementSuiventSesFormules()
+        {
+            var coche = evaluateur.Evaluer("D2042", null, "AAC1");
+            Assert.True(coche.IsOk, string.Join(" | ", coche.Erreurs.Select(e => e.Message)));
+            Assert.False(coche.Result.ValeurGrise);
+            Assert.True(coche.Result.ValeurObligatoire);
+            Assert.False(coche.Result.ValeurVisible);
+
+            var decoche = evaluateur.Evaluer("D2042", new List<ReferenceValorisee> { new ReferenceValorisee { Declaration = "D2042", Reference = "AAB1", ValeurCalcul = "0" } }, "AAC1");
+            Assert.True(decoche.Result.ValeurGrise);
+            Assert.False(decoche.Result.ValeurObligatoire);
+        }
+
+        [Fact]
+        public void LExtracteurDonneLesDependancesDUneReferenceCalculee()
+        {
+            var formules = portee.ServiceProvider.GetRequiredService<IFournisseurFormulesCompilees>();
+            formules.ObtenirFormuleCompileePourReference("D2042", null, "REVENUS");
+
+            var liees = formules.ObtenirReferencesLiees("D2042", new List<string> { "REVENUS" });
+
+            Assert.Contains(liees, r => r.Reference == "AAJ1");
+            Assert.Contains(liees, r => r.Reference == "AAJ2");
+        }
+    }
+}
