@@ -37,21 +37,35 @@ namespace Framework.Data.Migrations
         /// <summary>
         /// The format string is ignored; only the non-null arguments are logged, joined by ", ".
         /// </summary>
-        public void WriteError(string format, params object[] args)
+        public void LogError(string format, params object[] args)
         {
             LogFormate(args, loggingService.LoguerErreur);
         }
         
 
-        public void WriteInformation(string format, params object[] args)
+        public void LogInformation(string format, params object[] args)
         {
             LogFormate(args, loggingService.LoguerInformation);
         }
 
 
-        public void WriteWarning(string format, params object[] args)
+        public void LogWarning(string format, params object[] args)
         {
             LogFormate(args, loggingService.LoguerAvertissement);
+        }
+
+        public void LogError(Exception ex, string format, params object[] args)
+        {
+            LogFormate((args ?? new object[0]).Append(ex).ToArray(), loggingService.LoguerErreur);
+        }
+
+        // The legacy service has no trace or debug level: these messages are not logged.
+        public void LogTrace(string format, params object[] args)
+        {
+        }
+
+        public void LogDebug(string format, params object[] args)
+        {
         }
 
         private static void LogFormate(object[] args, Action<string> logVALVIDEX)

@@ -143,7 +143,7 @@ namespace Framework.Data.Migrations.DbUpManager
                                                                                                                                          _paths.All(p =>
                                                                                                                                                         {
                                                                                                                                                             var combinedPath = Combine(p, r.Name);
-                                                                                                                                                            if (Exists(combinedPath))
+                                                                                                                                                            if (System.IO.File.Exists(combinedPath))
                                                                                                                                                             {
                                                                                                                                                                 Delete(combinedPath);
                                                                                                                                                                 return false;
