@@ -129,7 +129,8 @@ namespace Framework.WebApi.Security
                     break;
             }
             // Constitue les crendential pour signer le token
-            SigningCredentials credential = new SigningCredentials(new RsaSecurityKey(cle), SecurityAlgorithms.RsaSha256Signature);
+            // The signature provider is not cached: it would keep this key, disposed below, for the next token.
+            SigningCredentials credential = new SigningCredentials(new RsaSecurityKey(cle) { CryptoProviderFactory = new CryptoProviderFactory { CacheSignatureProviders = false } }, SecurityAlgorithms.RsaSha256Signature);
 
             // Constitue enfin le token Jwt
             string issuer = configuration.GetSection(SectionIssuer).Value;

@@ -1,7 +1,11 @@
 using System;
+using System.Security.Cryptography;
 using System.Text;
+using Framework.Security;
+using Framework.Security.Base;
 using Framework.Session;
 using Microsoft.AspNetCore.Http;
+using Microsoft.Extensions.Configuration;
 using Newtonsoft.Json;
 
 namespace Framework.WebApi.Session
@@ -21,6 +25,21 @@ namespace Framework.WebApi.Session
         public static string CreateHeaderContexteApplicatif(ContexteApplicatif contexteApplicatif)
         {
             return Convert.ToBase64String(Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(contexteApplicatif)));
+        }
+
+        /// <summary>
+        /// Valeur de l'en-tête Valvidex_Contexte_Signature : la signature RSA (SHA-256, PKCS#1), par le
+        /// certificat privé de la configuration, du JSON du contexte suivi du tenant et du nom de
+        /// l'utilisateur du token envoyé avec lui, tels que ContexteApplicatifMiddleware les vérifie.
+        /// </summary>
+        public static string CreateHeaderContexteApplicatifSigned(IConfiguration configuration, ContexteApplicatif contexteApplicatif, Utilisateur utilisateur)
+        {
+            string guid = utilisateur?.GuidTenant.ToString("d", System.Globalization.CultureInfo.InvariantCulture);
+            var donnees = Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(contexteApplicatif) + ";" + guid + ";" + utilisateur?.Name);
+            using (var cle = CertificatHelper.GetRSAFromPrivateCertificate(configuration))
+            {
+                return Convert.ToBase64String(cle.SignData(donnees, HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1));
+            }
         }
 
         /// <summary>

@@ -17,16 +17,15 @@ namespace Framework.WebApi.Web
             return webHostBuilder
                 .ConfigureServices(services =>
                 {
-                    // Registered before line 308 for the same service type, so resolving one
-                    // instance returns the later registration.
+                    // One registration: the configuration service reads appSettings.json of the
+                    // current directory.
                     services.Add(new ServiceDescriptor(typeof(IValvidexConfigurationService), provider =>
                     {
-                        return new ConfigurationBuilder()
+                        return new ValvidexConfigurationServiceFile(new ConfigurationBuilder()
                             .SetBasePath(Directory.GetCurrentDirectory())
                             .AddJsonFile("appSettings.json", false, true)
-                            .Build();
+                            .Build());
                     }, ServiceLifetime.Singleton));
-                    services.AddSingleton<IValvidexConfigurationService, ValvidexConfigurationServiceFile>();
                 })
                 .UseValvidexTelemetry();
         }

@@ -136,6 +136,7 @@ namespace Framework.Commun.Web.Communication.Outil
             if (valvidexSessionAccessor.ContexteCourant != null)
             {
                 AddHeaderIfNotExist(headers, "Valvidex_Contexte", Framework.WebApi.Session.HttpContexteApplicatifHelper.CreateHeaderContexteApplicatif(valvidexSessionAccessor.ContexteCourant));
+                AddHeaderIfNotExist(headers, Framework.WebApi.Session.HttpContexteApplicatifHelper.HeaderContexteApplicatifSignature, Framework.WebApi.Session.HttpContexteApplicatifHelper.CreateHeaderContexteApplicatifSigned(configuration, valvidexSessionAccessor.ContexteCourant, valvidexSessionAccessor.UtilisateurCourant));
             }
             if (valvidexSessionAccessor.UtilisateurCourant != null)
             {
