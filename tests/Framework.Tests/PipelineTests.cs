@@ -53,6 +53,14 @@ namespace Framework.Tests
 
         [HttpGet("erreur")]
         public string Erreur() => throw new InvalidOperationException("panne");
+
+        public static int AppelsInstables;
+
+        /// <summary>
+        /// Fails with a 503 on every other call.
+        /// </summary>
+        [HttpGet("instable")]
+        public ActionResult<BundleResult<int>> Instable() => ++AppelsInstables % 2 == 1 ? StatusCode(503) : (ActionResult<BundleResult<int>>)new BundleResult<int> { Result = AppelsInstables };
     }
 
     /// <summary>

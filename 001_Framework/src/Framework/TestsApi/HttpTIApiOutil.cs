@@ -1,8 +1,5 @@
 using Framework.Commun;
 using Framework.Commun.Web.Communication.Outil;
-using Framework.Configuration.BLL;
-using Framework.Configuration.BLL.Configuration;
-using Framework.Serveur;
 using Framework.Session;
 using Framework.WebApi.Web.Communication.Annuaire;
 using Microsoft.AspNetCore.Authentication;

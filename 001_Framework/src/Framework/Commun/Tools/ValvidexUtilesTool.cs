@@ -5,7 +5,7 @@ namespace Framework.Commun.Tools
 {
     public static class ValvidexUtilesTool
     {
-        public static string ContentDirectory(Type myType)
+        public static string ContentDirectory(this Type myType)
         {
             var assemblyDirectory = Path.GetDirectoryName(myType.Assembly.Location);
             // The Content folder is looked for two levels above the assembly. If it is missing,

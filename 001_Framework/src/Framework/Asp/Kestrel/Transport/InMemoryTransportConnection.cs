@@ -9,8 +9,9 @@ using Microsoft.AspNetCore.Server.Kestrel.Transport.Abstractions.Internal;
 namespace Framework.Asp.Kestrel.Transport
 {
     /// <summary>
-    /// Connexion Kestrel sans socket : deux pipes en mémoire. Kestrel lit et écrit par Transport ;
-    /// le client écrit la requête dans Input et lit la réponse dans Output (côté Application).
+    /// Connexion Kestrel sans socket. Kestrel crée les pipes de la connexion (Transport pour lui,
+    /// Application pour le transport) quand elle lui est remise : le client écrit alors la requête
+    /// dans Input et lit la réponse dans Output.
     /// </summary>
     public class InMemoryTransportConnection : TransportConnection, IDisposable
     {
@@ -26,12 +27,6 @@ namespace Framework.Asp.Kestrel.Transport
             LocalAddress = IPAddress.Loopback;
             RemoteAddress = IPAddress.Loopback;
             ConnectionClosed = connexionFermee.Token;
-
-            var options = new PipeOptions(memoryPool, useSynchronizationContext: false);
-            var requete = new Pipe(options);
-            var reponse = new Pipe(options);
-            Transport = new TuyauDouble(requete.Reader, reponse.Writer);
-            Application = new TuyauDouble(reponse.Reader, requete.Writer);
         }
 
         public override MemoryPool<byte> MemoryPool => memoryPool;
@@ -55,19 +50,6 @@ namespace Framework.Asp.Kestrel.Transport
         public void Dispose()
         {
             connexionFermee.Dispose();
-        }
-
-        private sealed class TuyauDouble : IDuplexPipe
-        {
-            public TuyauDouble(PipeReader input, PipeWriter output)
-            {
-                Input = input;
-                Output = output;
-            }
-
-            public PipeReader Input { get; }
-
-            public PipeWriter Output { get; }
         }
     }
 }

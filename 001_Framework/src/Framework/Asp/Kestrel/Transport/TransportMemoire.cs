@@ -75,7 +75,8 @@ namespace Framework.Asp.Kestrel.Transport
         /// </summary>
         private async Task HandleConnection(InMemoryTransportConnection transportConnection)
         {
-            var middlewareTask = Task.Run(() => connectionDispatcher.OnConnection(transportConnection));
+            connectionDispatcher.OnConnection(transportConnection);
+            var middlewareTask = Task.CompletedTask;
 
             await CancellationTokenAsTask(transportConnection.ConnectionClosed).ConfigureAwait(false);
 
