@@ -28,13 +28,13 @@ namespace Framework.ApiTests
         {
             foreach (var attribut in type.GetCustomAttributes<T>(true))
             {
-                attributsTrouves.Add(new InfoReflectionAttribute<T> { Attr = attribut, ClassAttr = true, Membre = type });
+                attributsTrouves.Add(new InfoReflectionAttribute<T> { Attr = attribut, ClassAttr = true });
             }
             foreach (var methode in type.GetMethods())
             {
                 foreach (var attribut in methode.GetCustomAttributes<T>(true))
                 {
-                    attributsTrouves.Add(new InfoReflectionAttribute<T> { Attr = attribut, ClassAttr = false, Membre = methode });
+                    attributsTrouves.Add(new InfoReflectionAttribute<T> { Attr = attribut, ClassAttr = false });
                 }
             }
             return attributsTrouves;
@@ -42,7 +42,7 @@ namespace Framework.ApiTests
     }
 
     /// <summary>
-    /// Un attribut trouvé par réflexion, et le membre qui le porte.
+    /// Un attribut trouvé par réflexion.
     /// </summary>
     public class InfoReflectionAttribute<T>
     {
@@ -52,7 +52,5 @@ namespace Framework.ApiTests
         /// Vrai si l'attribut est porté par la classe, faux s'il l'est par une méthode.
         /// </summary>
         public bool ClassAttr { get; set; }
-
-        public MemberInfo Membre { get; set; }
     }
 }
