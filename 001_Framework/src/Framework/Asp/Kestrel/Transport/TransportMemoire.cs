@@ -70,17 +70,14 @@ namespace Framework.Asp.Kestrel.Transport
         }
 
         /// <summary>
-        /// The connection is disposed only after it has closed and the pipeline has finished, so
-        /// middleware never runs on a disposed connection.
+        /// Kestrel runs the connection's pipeline on its own once OnConnection returns; the
+        /// connection is disposed only after the client has closed it.
         /// </summary>
         private async Task HandleConnection(InMemoryTransportConnection transportConnection)
         {
             connectionDispatcher.OnConnection(transportConnection);
-            var middlewareTask = Task.CompletedTask;
 
             await CancellationTokenAsTask(transportConnection.ConnectionClosed).ConfigureAwait(false);
-
-            await middlewareTask.ConfigureAwait(false);
 
             transportConnection.Dispose();
         }
