@@ -46,7 +46,7 @@ namespace ParseurDicoDR
                     Ecran = ecran,
                     Reference = reference,
                     Nom = "InstanceExiste",
-                    Parametre = reduction.get_Data(2).ToString(),
+                    Parametre = reduction.get_Data(2).ToString().Trim('"'),
                     Type = TypeReferenceEnum.Valeur
                 };
             }

@@ -90,6 +90,29 @@ namespace SELDANIX.Tests
         }
 
         [Fact]
+        public void UneReferenceCalculeeLitUneAutreReferenceCalculee()
+        {
+            // TOTAL_MAJORE = TOTAL_FOYER + 1, TOTAL_FOYER = AAJ1 * 2, neither compiled before.
+            Assert.Equal(60001m, Convert.ToDecimal(Valeur("TOTAL_MAJORE")));
+        }
+
+        [Fact]
+        public void UneValeurMemoriseePourUneReferenceCalculeeEstReprise()
+        {
+            portee.ServiceProvider.GetServices<IFournisseurValeurs>().First(f => f.SaitTraiter(2019)).MemoriserValeur("D2042", "REVENUS", 50000L);
+
+            Assert.Equal(50000m, Convert.ToDecimal(Valeur("REVENUS")));
+        }
+
+        [Fact]
+        public void LesInstancesEtLesDeclarantsDuDossier()
+        {
+            Assert.Equal(true, Valeur("InstanceExiste(\"PAC1\")"));
+            Assert.Equal(false, Valeur("InstanceExiste(\"PAC2\")"));
+            Assert.Equal(true, Valeur("DECLARANT2.Sexe = \"Madame\""));
+        }
+
+        [Fact]
         public void LesFonctionsDAdresseDeCrudDeListeEtDeCase()
         {
             Assert.Equal(true, Valeur("EstRempliAdresse(AAR1)"));

@@ -11,17 +11,12 @@ namespace SELDANIX.Anomalies.Implementations
     {
         private IFournisseurParametrageReferences fournisseurParametrageReferences;
         private IServiceProvider serviceProvider;
-        private ICompilateur compilateur;
+        // Un compilateur par compilation : une formule peut en compiler une autre pendant son analyse.
         private ICompilateur Compilateur
         {
             get
             {
-                if (compilateur == null)
-                {
-                    compilateur = serviceProvider.GetService(typeof(ICompilateur)) as ICompilateur;
-                }
-
-                return compilateur;
+                return serviceProvider.GetService(typeof(ICompilateur)) as ICompilateur;
             }
         }
 

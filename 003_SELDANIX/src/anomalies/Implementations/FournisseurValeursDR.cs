@@ -52,7 +52,7 @@ namespace SELDANIX.Anomalies.Implementations
                                 MemoriserValeur(new ReferenceValorisee { Declaration = nomCalcul, Reference = "NomNaissance", ValeurCalcul = blowFish.DecryptECB(d.NomNaissance) });
                                 MemoriserValeur(new ReferenceValorisee { Declaration = nomCalcul, Reference = "NomUsageMarital", ValeurCalcul = blowFish.DecryptECB(d.NomUsageMarital) });
                                 MemoriserValeur(new ReferenceValorisee { Declaration = nomCalcul, Reference = "Prenom", ValeurCalcul = blowFish.DecryptECB(d.Prenom) });
-                                MemoriserValeur(new ReferenceValorisee { Declaration = nomCalcul, Reference = "Sexe", ValeurCalcul = d.Sexe });
+                                MemoriserValeur(new ReferenceValorisee { Declaration = nomCalcul, Reference = "Sexe", ValeurCalcul = d.Sexe?.Trim() });
                                 MemoriserValeur(new ReferenceValorisee { Declaration = nomCalcul, Reference = "PaysNaissance", ValeurCalcul = BidouillesOutil.ObtenirPays((ListePaysEnum?)d.PaysNaissance) });
                                 MemoriserValeur(new ReferenceValorisee { Declaration = nomCalcul, Reference = "DepartementNaissance", ValeurCalcul = d.DepartementNaissance });
                                 MemoriserValeur(new ReferenceValorisee { Declaration = nomCalcul, Reference = "CommuneNaissance", ValeurCalcul = d.CommuneNaissance });
@@ -297,7 +297,7 @@ namespace SELDANIX.Anomalies.Implementations
 
         public bool ObtenirValeurCalculee(string declaration, string reference, out ReferenceValorisee referenceValorisee)
         {
-            return dicoValeursReferences.TryGetValue(reference, out referenceValorisee);
+            return dicoValeursReferences.TryGetValue(declaration + "." + reference, out referenceValorisee);
         }
 
         public bool SaitTraiter(int millesime)
