@@ -87,6 +87,8 @@ namespace SELDANIX.Tests
             Assert.Equal(true, Valeur("AAF1 < Date(\"01/01/1990\")"));
             // DateReference() is 01/01/2018.
             Assert.Equal(38, Convert.ToInt32(Valeur("DiffAnnee(DateReference(); AAF1)")));
+            // AAF2 is 23/07/1987: a day over 12 is read back only in the fr-FR culture.
+            Assert.Equal(31, Convert.ToInt32(Valeur("DiffAnnee(DateReference(); AAF2)")));
         }
 
         [Fact]
