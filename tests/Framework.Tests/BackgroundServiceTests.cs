@@ -19,6 +19,7 @@ namespace Framework.Tests
     public class TacheDeTest : IPeriodicTaskFactory
     {
         public int Executions;
+        public int Demarrages;
         public bool Echouer;
         public ManualResetEventSlim Bloquer;
         public string Utilisateur;
@@ -26,6 +27,7 @@ namespace Framework.Tests
         public Task CreateTask(IServiceScope serviceScope, ILogger logger, CancellationToken cancellationToken) => new Task(() =>
         {
             Utilisateur = serviceScope.ServiceProvider.GetService<IValvidexSessionAccessor>()?.UtilisateurCourant?.Name;
+            Interlocked.Increment(ref Demarrages);
             Bloquer?.Wait();
             Interlocked.Increment(ref Executions);
             if (Echouer) throw new InvalidOperationException("tâche en échec");
@@ -126,7 +128,7 @@ namespace Framework.Tests
             using (var hote = Hote<ServicePeriodiqueDeTest>(tache, new JournalDeTest()))
             {
                 await hote.StartAsync();
-                Thread.Sleep(100);
+                Attendre(() => tache.Demarrages > 0);
 
                 Assert.Throws<ValvidexException>(() => PeriodicBackgroundServiceCollection.Instance.StopAll(50));
                 tache.Bloquer.Set();
