@@ -51,10 +51,13 @@ namespace SELDANIX.Tests
         [Fact]
         public void UneValeurFournieChangeLeResultat()
         {
-            var resultat = Evaluer("/anomalies/2019", "{\"Declaration\":\"DUPONT JEAN\",\"Anomalies\":[1001,1004],\"Valeurs\":[{\"Classe\":\"D2042\",\"Proprietes\":[{\"Nom\":\"AAJ1\",\"Valeur\":1000}]}]}");
+            var resultat = Evaluer("/anomalies/2019", "{\"Declaration\":\"DUPONT JEAN\",\"Anomalies\":[1001,1004,1007],\"Valeurs\":[{\"Classe\":\"D2042\",\"Proprietes\":[{\"Nom\":\"AAJ1\",\"Valeur\":1000},{\"Nom\":\"AAR1\",\"Valeur\":{\"aCodePostal\":\"75001\"}}]}]}");
 
+            Assert.True(resultat["isOk"].Value<bool>(), resultat.ToString());
             Assert.False(resultat["result"]["1001"].Value<bool>());
             Assert.False(resultat["result"]["1004"].Value<bool>());
+            // An address holding only its postal code (no street, no Nature) is neither empty nor complete.
+            Assert.False(resultat["result"]["1007"].Value<bool>());
         }
 
         [Fact]
@@ -72,6 +75,8 @@ namespace SELDANIX.Tests
             var inconnue = Evaluer("/anomalies/2019", "{\"Declaration\":\"DUPONT JEAN\",\"Anomalies\":[999]}");
             Assert.False(inconnue["isOk"].Value<bool>());
             Assert.Contains("999", inconnue["erreurs"][0]["message"].Value<string>());
+            // The call stack stays in the service's log.
+            Assert.DoesNotContain(" at ", inconnue["erreurs"][0]["message"].Value<string>());
 
             var sansEntete = service.Client(null).PostAsync("/anomalies/2019", new StringContent("{\"Declaration\":\"DUPONT JEAN\",\"Anomalies\":[1001]}", Encoding.UTF8, "application/json")).Result;
             Assert.False(sansEntete.IsSuccessStatusCode);

@@ -1,9 +1,14 @@
+using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Net;
+using System.Threading.Tasks;
 using Framework.Commun;
 using Microsoft.Extensions.DependencyInjection;
 using ParseurDicoDR;
 using SELDANIX.Anomalies.Contrats;
+using SELDANIX.Anomalies.Implementations;
+using SELDANIX.Anomalies.Modeles;
 using Xunit;
 
 namespace SELDANIX.Tests
@@ -35,6 +40,32 @@ namespace SELDANIX.Tests
 
             var racine = Assert.IsType<NoeudOperationBinaire>(fournisseur.ObtenirFormuleCompileePourAnomalie(1001));
             Assert.IsType<NoeudReferenceSaisie>(racine.OperandeGauche);
+        }
+
+        private class ParametrageEnPanne : IFournisseurParametrageAnomalies
+        {
+            public bool SaitTraiter(int millesime) => true;
+
+            public bool ObtenirParametragePourAnomalie(int anomalieId, out ParametrageAnomalie parametrage) => throw new InvalidOperationException("panne");
+
+            public bool ObtenirParametragePourToutesLesAnomalies(out IEnumerable<ParametrageAnomalie> parametrage) => throw new InvalidOperationException("panne");
+
+            public string ObtenirVersionParametrageCourante() => null;
+
+            public string ObtenirVersionParametrage() => null;
+
+            public void Reinitialiser()
+            {
+            }
+        }
+
+        [Fact]
+        public void UnPrechargementEnEchecNeBloquePasLaReinitialisation()
+        {
+            var fournisseur = new FournisseurFormulesCompileesAnomalies(2019, new[] { new ParametrageEnPanne() }, service.Services.GetRequiredService<ICompilateur>());
+            Assert.Throws<InvalidOperationException>(() => fournisseur.Initialiser());
+
+            Assert.True(Task.Run(() => Assert.Throws<InvalidOperationException>(() => fournisseur.Reinitialiser())).Wait(10000));
         }
 
         private Noeud Compiler(string formule)

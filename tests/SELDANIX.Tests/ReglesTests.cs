@@ -1,10 +1,12 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using Framework.Commun;
 using Microsoft.AspNetCore.Http;
 using Microsoft.Extensions.DependencyInjection;
 using ParseurDicoDR;
+using SELDANIX.Anomalies.Contrats;
 using Xunit;
 
 namespace SELDANIX.Tests
@@ -67,6 +69,12 @@ namespace SELDANIX.Tests
             var resultat = Evaluer("AAN1 + AAJ1");
 
             Assert.False(resultat.IsOk);
+            // ERRONE = AAN1 + AAJ1: a sum over it is an error too, not AAJ1 alone.
+            Assert.False(Evaluer("SommeCases(AAJ1;ERRONE)").IsOk);
+            // The stub's warning on DotationAAJ1 is kept through non.
+            Assert.False(Evaluer("non DotationAAJ1").IsOk);
+            // A product beyond the int range is an error, not a wrapped value.
+            Assert.ThrowsAny<ApplicationException>(() => Evaluer("AAJ1 * AAJ1 * AAJ1"));
         }
 
         [Fact]
@@ -87,8 +95,28 @@ namespace SELDANIX.Tests
             Assert.Equal(true, Valeur("AAF1 < Date(\"01/01/1990\")"));
             // DateReference() is 01/01/2018.
             Assert.Equal(38, Convert.ToInt32(Valeur("DiffAnnee(DateReference(); AAF1)")));
-            // AAF2 is 23/07/1987: a day over 12 is read back only in the fr-FR culture.
+            // AAF2 is 23/07/1987: a day over 12, written and read back in fr-FR whatever the current culture.
             Assert.Equal(31, Convert.ToInt32(Valeur("DiffAnnee(DateReference(); AAF2)")));
+            var culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("en-US");
+            try
+            {
+                Assert.Equal(31, Convert.ToInt32(Valeur("DiffAnnee(DateReference(); AAF2)")));
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
+            Assert.Equal(true, Valeur("AAF1 = AAF1"));
+            Assert.Equal(true, Valeur("AAF1 <> AAF2"));
+        }
+
+        [Fact]
+        public void UneExpressionSansValeurDonneUnResultatVide()
+        {
+            // AAC1 has no value in the declaration.
+            Assert.Null(Valeur("Chaine(AAC1)"));
+            Assert.Null(Valeur("Date(AAC1)"));
         }
 
         [Fact]
@@ -112,6 +140,7 @@ namespace SELDANIX.Tests
             Assert.Equal(true, Valeur("InstanceExiste(\"PAC1\")"));
             Assert.Equal(false, Valeur("InstanceExiste(\"PAC2\")"));
             Assert.Equal(true, Valeur("DECLARANT2.Sexe = \"Madame\""));
+            Assert.Equal(true, Valeur("DECLARANT2.PaysNaissance = \"GUERNESEY\""));
         }
 
         [Fact]
@@ -122,10 +151,39 @@ namespace SELDANIX.Tests
             Assert.Equal("75001", Valeur("ADRESSEN.CP"));
             Assert.Equal(2, Convert.ToInt32(Valeur("NombreDetailCrud(AAV1)")));
             Assert.Equal(34000m, Convert.ToDecimal(Valeur("SommeCases(SALAIRES)")));
+            // A calculated reference is summed through its formula: AAJ1 + REVENUS.
+            Assert.Equal(64000m, Convert.ToDecimal(Valeur("SommeCases(AAJ1;REVENUS)")));
+            // The current address is abroad (AdresseMonde) with its country filled in.
+            Assert.Equal(true, Valeur("ADRESSEACTUELLE.DonneesObligatoiresRemplies"));
             Assert.Equal(2, Convert.ToInt32(Valeur("NbCasesSaisies(AAJ1;AAJ2;AAV1)")));
             Assert.Equal(true, Valeur("EstCoche(AAB1)"));
             Assert.Equal(false, Valeur("EstNonCoche AAB1"));
             Assert.Equal(true, Valeur("DeclarationProduite(\"2042\") ET non DeclarationProduite(\"2044\")"));
+        }
+
+        [Fact]
+        public void UneSecondeDeclarationOuClasseEstLueAussi()
+        {
+            var store = portee.ServiceProvider.GetRequiredService<IDataStoreValeursHorsDico>();
+            Assert.Equal("DUPONT JEAN", store.ObtenirInformationsGeneralesDeclaration("DUPONT JEAN").Result.Nom);
+            Assert.Equal("MARTIN LUC", store.ObtenirInformationsGeneralesDeclaration("MARTIN LUC").Result.Nom);
+
+            var crud = portee.ServiceProvider.GetRequiredService<IFournisseurValeursCrud>();
+            Assert.Equal(2, crud.ObtenirRacineCrud("D2042", "AAV1").Result.Occurrences);
+            Assert.Equal(3, crud.ObtenirRacineCrud("D2044", "ABV1").Result.Occurrences);
+        }
+
+        [Fact]
+        public void LesFormulesDUneReferenceSontCompileesOuSignalees()
+        {
+            var formules = portee.ServiceProvider.GetRequiredService<IFournisseurFormulesCompilees>();
+            // The combo lines of AAN1 for the "null" screen.
+            Assert.Equal(2, formules.ObtenirFormuleCompileeComboPourReference("D2042", new List<string> { "null" }, "AAN1").Count);
+            // INCOMPLET = "AAJ1 +" fails each time it is asked for.
+            Assert.Throws<ApplicationException>(() => formules.ObtenirFormuleCompileePourReference("D2042", null, "INCOMPLET"));
+            Assert.Throws<ApplicationException>(() => formules.ObtenirFormuleCompileePourReference("D2042", null, "INCOMPLET"));
+            // A field entered directly, without formula, is not recursive.
+            Assert.False(portee.ServiceProvider.GetRequiredService<IFournisseurParametrageReferences>().EstReferenceRecursive("D2042", new List<string>(), "AAJ1"));
         }
 
         [Fact]

@@ -10,6 +10,7 @@ namespace SELDANIX.anomalies.Controllers
 	using Microsoft.AspNetCore.Authorization;
 	using Microsoft.AspNetCore.Http;
 	using Microsoft.AspNetCore.Mvc;
+	using Microsoft.Extensions.Logging;
 	using Newtonsoft.Json.Linq;
 	using ParseurDicoDR;
 	using SELDANIX.Anomalies.Contrats;
@@ -30,6 +31,7 @@ namespace SELDANIX.anomalies.Controllers
 		private IFournisseurParametrageAnomalies fournisseurParametrageAnomalies;
 		private IFournisseurValeurs fournisseurValeurs;
 		private IFournisseurFormulesCompileesAnomalies fournisseurFormulesCompileesAnomalies;
+		private readonly ILogger logger;
 		
 		/// <summary>
 		///  permet de renvoyer la liste des anomalies dont le parsing déclenche une exception
@@ -40,6 +42,7 @@ namespace SELDANIX.anomalies.Controllers
 		public BundleResult<IEnumerable<ParametrageAnomalie>> ObtenirAnomaliesNonCompilables()
 		{
 			var retour = new List<ParametrageAnomalie>();
+			var resultat = new BundleResult<IEnumerable<ParametrageAnomalie>>{Result = retour};
 			try
 			{
 				IEnumerable<ParametrageAnomalie> anomaliesAEvaluer;
@@ -57,11 +60,12 @@ namespace SELDANIX.anomalies.Controllers
 					}
 				}
 			}
-			catch (Exception)
+			catch (Exception ex)
 			{
+				resultat.AjouterErreur(ex.Message);
 			}
 			
-			return new BundleResult<IEnumerable<ParametrageAnomalie>>{Result = retour};
+			return resultat;
 		}
 	
 		// Both controllers share the "anomalies" route: IsAlive is served by SurveillanceAnomaliesController only.
@@ -83,8 +87,10 @@ namespace SELDANIX.anomalies.Controllers
 		public FormuleAnomaliesController(IEnumerable<IFournisseurParametrageAnomalies> fournisseursParametrageAnomaliesEnregistres,
 						IEnumerable<IFournisseurFormulesCompileesAnomalies>	fournisseursFormulesCompileesAnomaliesEnregistres,
 						IEnumerable<IFournisseurValeurs> fournisseurValeursEnregistres,
-						IEnumerable<IEvaluateur> evaluateursEnregistres)
+						IEnumerable<IEvaluateur> evaluateursEnregistres,
+						ILoggerFactory logger)
 		{
+			this.logger = logger.CreateLogger("log");
 			this.evaluateursEnregistres = evaluateursEnregistres;
 			this.fournisseursParametrageAnomaliesEnregistres = fournisseursParametrageAnomaliesEnregistres;
 			this.fournisseursValeursEnregistres = fournisseurValeursEnregistres;
@@ -153,7 +159,7 @@ namespace SELDANIX.anomalies.Controllers
 					ParametrageAnomalie param;
 					this.fournisseurParametrageAnomalies.ObtenirParametragePourAnomalie(anomalieId,out param);
 
-					resultats.Add(new ResultatAnomalieAvecInfos { Id = anomalieId, Valeur = System.Convert.ToBoolean(tmp.Result, CultureInfo.InvariantCulture), Formule = param.Formule});
+					resultats.Add(new ResultatAnomalieAvecInfos { Id = anomalieId, Valeur = System.Convert.ToBoolean(tmp.Result, CultureInfo.InvariantCulture), Formule = param?.Formule});
 				}
 
 				StringBuilder sb = new StringBuilder();
@@ -178,7 +184,9 @@ namespace SELDANIX.anomalies.Controllers
 			}
 			catch (Exception ex)
 			{
-				retour.AjouterErreur(string.Format(CultureInfo.InvariantCulture,"une exception s'est produite : {0}\n pile d'appels :{1}", ex.Message, ex.StackTrace));
+				// La pile d'appels reste dans le journal du service, l'appelant n'en reçoit que le message.
+				this.logger.LogError(ex, "évaluation des anomalies");
+				retour.AjouterErreur(string.Format(CultureInfo.InvariantCulture,"une exception s'est produite : {0}", ex.Message));
 				return retour;
 			}
 

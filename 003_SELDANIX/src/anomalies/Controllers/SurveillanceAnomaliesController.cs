@@ -113,7 +113,10 @@ namespace SELDANIX.anomalies.Controllers
 			
 			if (!this.configurationSurveillance.ComparaisonVersionStricte)
 			{
-				return String.Compare(versionCourante, versionClient, ignoreCase: true) >= 0;
+				// Des versions numériques se comparent composante par composante (2019.10.0 suit 2019.9.0).
+				return Version.TryParse(versionCourante, out var courante) && Version.TryParse(versionClient, out var client)
+					? courante >= client
+					: String.Compare(versionCourante, versionClient, ignoreCase: true) >= 0;
 			}
 			else
 			{

@@ -33,7 +33,7 @@ namespace SELDANIX.Anomalies.Implementations
         }
 
 
-        protected static string SubstituerValeurs(string entree, IHeaderDictionary headers, string ipPServeur, string port)
+        protected string SubstituerValeurs(string entree, IHeaderDictionary headers, string ipPServeur, string port)
         {
             string chaineRetour;
 
@@ -42,8 +42,9 @@ namespace SELDANIX.Anomalies.Implementations
             ipServeur = VerifierValeurConnexion(ipServeur, "IPServeur");
             portServeur = VerifierValeurConnexion(portServeur, "Port");
 
-            chaineRetour = entree.Replace("#USERNAME#", "SYSDBA", StringComparison.InvariantCulture);
-            chaineRetour = chaineRetour.Replace("#PASSWORD#", "masterkey", StringComparison.InvariantCulture);
+            // Le compte de connexion aux bases vient de la configuration (utilisateurFirebird, motDePasseFirebird).
+            chaineRetour = entree.Replace("#USERNAME#", configuration["utilisateurFirebird"], StringComparison.InvariantCulture);
+            chaineRetour = chaineRetour.Replace("#PASSWORD#", configuration["motDePasseFirebird"], StringComparison.InvariantCulture);
             chaineRetour = chaineRetour.Replace("#HOST#", ipServeur, StringComparison.InvariantCulture);
             chaineRetour = chaineRetour.Replace("#PORT#", portServeur, StringComparison.InvariantCulture);
             return chaineRetour;

@@ -138,6 +138,8 @@ namespace SELDANIX.Anomalies.Implementations
                             }
                             else
                             {
+                                // L'entrée vide est retirée : un nouvel appel recompile et redonne l'erreur.
+                                dicoFormulesCompilees[declaration].Remove(Tuple.Create("null", reference));
                                 throw new ApplicationException(string.Format(CultureInfo.InvariantCulture, "la compilation de la formule {0} \n\r a provoqué une erreur: {1}", dto.FormuleCalcul, resultatFormuleCalcul.Erreurs.First().Message));
                             }
                         }
@@ -206,7 +208,6 @@ namespace SELDANIX.Anomalies.Implementations
                 dicoFormulesComboCompilees.Add(declaration, new Dictionary<Tuple<string, string>, List<Noeud>>());
             }
             var ecranTraite = "null";
-            dicoFormulesComboCompilees[declaration].TryAdd(Tuple.Create("null", reference), new List<Noeud>());
             if (ecrans == null)
             {
                 ecrans = new List<string>() { "null", "LSOC" };
@@ -245,6 +246,8 @@ namespace SELDANIX.Anomalies.Implementations
                 }
             }
 
+            // Sans écran traité, la liste de l'écran "null" est rendue, vide si rien ne l'a remplie.
+            dicoFormulesComboCompilees[declaration].TryAdd(Tuple.Create("null", reference), new List<Noeud>());
             return dicoFormulesComboCompilees[declaration][Tuple.Create(ecranTraite, reference)];
         }
 

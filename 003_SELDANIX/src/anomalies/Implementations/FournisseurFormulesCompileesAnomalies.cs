@@ -2,6 +2,7 @@ using ParseurDicoDR;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading;
 using SELDANIX.Anomalies.Contrats;
 using System.Globalization;
 using SELDANIX.Anomalies.Modeles;
@@ -11,7 +12,7 @@ namespace SELDANIX.Anomalies.Implementations
     public class FournisseurFormulesCompileesAnomalies : IFournisseurFormulesCompileesAnomalies, IStrategieMillesime
     {
 
-        private bool etatInitialisation;
+        private volatile bool etatInitialisation;
 
         private readonly int millesimeTraite;
 
@@ -28,42 +29,59 @@ namespace SELDANIX.Anomalies.Implementations
         public Noeud ObtenirFormuleCompileePourAnomalie(int anomalieId)
         {
             ParametrageAnomalie dto;
-            if (!dicoFormulesCompileesAnomalies.ContainsKey(anomalieId))
+            // Le dictionnaire et le compilateur sont partagés avec le préchargement, qui tourne en arrière-plan.
+            lock (dicoFormulesCompileesAnomalies)
             {
-                if (fournisseurParametrageAnomalies.ObtenirParametragePourAnomalie(anomalieId, out dto))
+                if (!dicoFormulesCompileesAnomalies.ContainsKey(anomalieId))
                 {
-                    var resultat = compilateur.Compiler(millesimeTraite, BidouillesOutil.ObtenirNomDeclarationDepuisCodeDeclarationPourAnomalies(dto.DeclarationId), string.Empty, anomalieId.ToString(CultureInfo.InvariantCulture), dto.Formule, TypeReferenceEnum.BooleenCalcule);
-                    if (resultat.IsOk)
+                    if (fournisseurParametrageAnomalies.ObtenirParametragePourAnomalie(anomalieId, out dto))
                     {
-                        dicoFormulesCompileesAnomalies.Add(anomalieId, resultat.Result);
+                        var resultat = compilateur.Compiler(millesimeTraite, BidouillesOutil.ObtenirNomDeclarationDepuisCodeDeclarationPourAnomalies(dto.DeclarationId), string.Empty, anomalieId.ToString(CultureInfo.InvariantCulture), dto.Formule, TypeReferenceEnum.BooleenCalcule);
+                        if (resultat.IsOk)
+                        {
+                            dicoFormulesCompileesAnomalies.Add(anomalieId, resultat.Result);
+                        }
+                        else
+                        {
+                            throw new ApplicationException(string.Format(CultureInfo.InvariantCulture, "une erreur de compilation s'est produite pour l'anomalie {0}; formule à compiler : {1}", anomalieId, dto.Formule));
+                        }
                     }
                     else
                     {
-                        throw new ApplicationException(string.Format(CultureInfo.InvariantCulture, "une erreur de compilation s'est produite pour l'anomalie {0}; formule à compiler : {1}", anomalieId, dto.Formule));
+                        throw new ApplicationException(string.Format(CultureInfo.InvariantCulture, "aucun paramétrage n'existe pour l'anomalie {0}", anomalieId));
                     }
                 }
-            }
 
-            return dicoFormulesCompileesAnomalies[anomalieId];
+                return dicoFormulesCompileesAnomalies[anomalieId];
+            }
         }
 
         protected void CompilerToutesLesFormules()
         {
             this.etatInitialisation = true;
-            IEnumerable<ParametrageAnomalie> paramsAnomalies;
-            if (this.fournisseurParametrageAnomalies.ObtenirParametragePourToutesLesAnomalies(out paramsAnomalies))
+            try
             {
-                foreach (var parametrage in paramsAnomalies)
+                IEnumerable<ParametrageAnomalie> paramsAnomalies;
+                if (this.fournisseurParametrageAnomalies.ObtenirParametragePourToutesLesAnomalies(out paramsAnomalies))
                 {
-                    var compilationResult = this.compilateur.Compiler(this.millesimeTraite, BidouillesOutil.ObtenirNomDeclarationDepuisCodeDeclarationPourAnomalies(parametrage.DeclarationId), string.Empty, parametrage.Id.ToString(CultureInfo.InvariantCulture), parametrage.Formule, TypeReferenceEnum.BooleenCalcule);
-                    // A formula that does not compile is left out, so that ObtenirFormuleCompileePourAnomalie reports it.
-                    if (compilationResult.IsOk)
+                    foreach (var parametrage in paramsAnomalies)
                     {
-                        this.dicoFormulesCompileesAnomalies.TryAdd(parametrage.Id, compilationResult.Result);
+                        lock (this.dicoFormulesCompileesAnomalies)
+                        {
+                            var compilationResult = this.compilateur.Compiler(this.millesimeTraite, BidouillesOutil.ObtenirNomDeclarationDepuisCodeDeclarationPourAnomalies(parametrage.DeclarationId), string.Empty, parametrage.Id.ToString(CultureInfo.InvariantCulture), parametrage.Formule, TypeReferenceEnum.BooleenCalcule);
+                            // A formula that does not compile is left out, so that ObtenirFormuleCompileePourAnomalie reports it.
+                            if (compilationResult.IsOk)
+                            {
+                                this.dicoFormulesCompileesAnomalies.TryAdd(parametrage.Id, compilationResult.Result);
+                            }
+                        }
                     }
                 }
             }
-            this.etatInitialisation = false;
+            finally
+            {
+                this.etatInitialisation = false;
+            }
         }
 
         public void Initialiser()
@@ -78,11 +96,12 @@ namespace SELDANIX.Anomalies.Implementations
 
         public void Reinitialiser()
         {
-            do
-            {
-            } while (etatInitialisation);
+            SpinWait.SpinUntil(() => !etatInitialisation);
 
-            this.dicoFormulesCompileesAnomalies.Clear();
+            lock (this.dicoFormulesCompileesAnomalies)
+            {
+                this.dicoFormulesCompileesAnomalies.Clear();
+            }
             fournisseurParametrageAnomalies.Reinitialiser();
             this.Initialiser();
         }

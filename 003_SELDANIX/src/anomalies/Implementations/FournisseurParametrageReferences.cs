@@ -31,8 +31,7 @@ namespace SELDANIX.Anomalies.Implementations
 		public FournisseurParametrageReferences(int millesime, IEnumerable<IDataStoreParametrage> dataStoreParametrage, IExtracteur extracteurDependances)
 		{
 			millesimeTraite = millesime;
-			// The store is selected by the fixed year 2019 and not by millesime.
-			this.dataStoreParametrage = dataStoreParametrage.First(f => f.SaitTraiter(2019));
+			this.dataStoreParametrage = dataStoreParametrage.First(f => f.SaitTraiter(millesime));
 			this.extracteurDependances = extracteurDependances;
 			// The cache is filled before the mapping step below, which receives the populated
 			// dictionary.
@@ -293,8 +292,8 @@ namespace SELDANIX.Anomalies.Implementations
 				if (ObtenirParametragePourReference(declaration, reference, out var v))
 				{
 					// The reference is inserted into the pattern without escaping, so regex
-					// characters in a name change the match.
-					return Regex.IsMatch(v.FormuleCalcul, String.Format(CultureInfo.InvariantCulture, "(?<![a-zA-Z0-9]){0}(?![a-zA-Z0-9])", reference)); //permet de vérifier si le mot est present dans l'expression literaire et que ce n'est pas une partie d'un mot
+					// characters in a name change the match. A field without a formula is not recursive.
+					return v.FormuleCalcul != null && Regex.IsMatch(v.FormuleCalcul, String.Format(CultureInfo.InvariantCulture, "(?<![a-zA-Z0-9]){0}(?![a-zA-Z0-9])", reference)); //permet de vérifier si le mot est present dans l'expression literaire et que ce n'est pas une partie d'un mot
 				}
 			}
 			throw new ArgumentException(String.Format(CultureInfo.InvariantCulture, "la reference {0} n'existe pas pour la declaration {1} / ecran {2}", reference, declaration, ecrans.First()));

@@ -24,6 +24,7 @@ namespace SELDANIX.Anomalies.Implementations
 		private int millesimeTraite;
 		private IDataStoreCrud dataStoreCrud;
 		private Dictionary<string, RacineCrud> dicoRacinesCrud = new Dictionary<string, RacineCrud>(StringComparer.InvariantCultureIgnoreCase);
+		private HashSet<string> criteresCharges = new HashSet<string>(StringComparer.InvariantCultureIgnoreCase);
 
 		public void Initialiser<T>(T critere)
 		{
@@ -31,12 +32,11 @@ namespace SELDANIX.Anomalies.Implementations
 			{
 				throw new ArgumentException("le critere d'initalisation doit être de type string");
 			}
-			// Loads only while the cache is empty, so later criteria never trigger another load
-			// once anything is stored.
-			if (dicoRacinesCrud.Count == 0)
+			// Loads once per criterion: a criterion already loaded is not read again.
+			if (!criteresCharges.Contains(critereString))
 			{
 				var valeursCrud = dataStoreCrud.ObtenirListeRacineCrud(critereString);
-				if (valeursCrud.IsOk)
+				if (valeursCrud.IsOk && criteresCharges.Add(critereString))
 					valeursCrud.Result.ForEach(r => MemoriserValeur(r));
 			}
 		}
@@ -64,8 +64,8 @@ namespace SELDANIX.Anomalies.Implementations
 			var cle = declaration.Trim() + "." + reference.Trim();
 			if (!dicoRacinesCrud.ContainsKey(cle))
 			{
-				// Passes the declaration as the criterion; this has no effect once the cache holds
-				// any entry.
+				// Passes the declaration as the criterion; this has no effect once that declaration
+				// has been loaded.
 				Initialiser<string>(declaration);
 			}
 
