@@ -7,7 +7,7 @@ namespace ParseurDicoDR
     {
         /// <summary>
         /// True only when every field is null or empty. Nature is trimmed first, so whitespace
-        /// counts as empty, but a null Nature throws.
+        /// counts as empty.
         /// </summary>
         public static Boolean EstVide(Adresse adresse)
         {
@@ -16,7 +16,7 @@ namespace ParseurDicoDR
                    string.IsNullOrEmpty(adresse.LieuDit) &&
                    string.IsNullOrEmpty(adresse.Complement) &&
                    string.IsNullOrEmpty(adresse.Num) &&
-                   string.IsNullOrEmpty(adresse.Nature.Trim()) &&
+                   string.IsNullOrEmpty(adresse.Nature?.Trim()) &&
                    string.IsNullOrEmpty(adresse.NomVoie) &&
                    string.IsNullOrEmpty(adresse.BP) &&
                    string.IsNullOrEmpty(adresse.CP) &&

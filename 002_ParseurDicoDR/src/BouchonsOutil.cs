@@ -109,8 +109,7 @@ namespace ParseurDicoDR
                     break;
 
                 case "DotationAAJ1":
-                    // Replaces res, so the warning added above is lost for this function.
-                    res = ValeurBouchonneeTypeValeur;
+                    res.Result = ValeurBouchonneeTypeValeur.Result;
                     break;
             }
             return res;

@@ -85,21 +85,19 @@ namespace ParseurDicoDR
                     case ParseMessage.LexicalError:
                         constructionResult = new BundleResult<Noeud>();
                         constructionResult.AjouterErreur(string.Format(CultureInfo.CurrentCulture, "Formule {0} => erreur lexicale", formule));
-                        done = true;
-                        break;
+                        return constructionResult;
                     case ParseMessage.SyntaxError:
                         // Bad input
                         constructionResult = new BundleResult<Noeud>();
                         constructionResult.AjouterErreur(string.Format(CultureInfo.CurrentCulture, "Formule {0} => erreur de syntaxe", formule));
                         return constructionResult;
-                    // Group, internal and not-loaded errors also just end the loop, with no
-                    // message of their own.
+                    // Group and internal errors stop the parse as not compilable, whatever was
+                    // reduced before them.
                     case ParseMessage.GroupError:
-                        done = true;
-                        break;
                     case ParseMessage.InternalError:
-                        done = true;
-                        break;
+                        constructionResult = new BundleResult<Noeud>();
+                        constructionResult.AjouterErreur(string.Format(CultureInfo.CurrentCulture, "Formule {0} => non compilable; position ligne = {1}, colonne = {2}", formule, Parseur.CurrentPosition().Line, Parseur.CurrentPosition().Column));
+                        return constructionResult;
                 }
             }
 

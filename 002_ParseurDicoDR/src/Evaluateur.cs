@@ -25,10 +25,10 @@ namespace ParseurDicoDR
                           IEnumerable<IVisiteurNoeud> visiteursNoeuds)
         {
             this.millesimeTraite = millesime;
-            // Value and configuration providers are chosen for 2019 whatever millesime is passed;
-            // First throws if none accepts it.
-            this.fournisseurValeurs = fournisseurValeurs.First(f => f.SaitTraiter(2019));
-            this.fournisseurParametrage = fournisseurParametrage.First(f => f.SaitTraiter(2019));
+            // Value and configuration providers are chosen for the millesime passed; First throws
+            // if none accepts it.
+            this.fournisseurValeurs = fournisseurValeurs.First(f => f.SaitTraiter(millesime));
+            this.fournisseurParametrage = fournisseurParametrage.First(f => f.SaitTraiter(millesime));
             this.fournisseurFormulesCompilees = fournisseurFormulesCompilees;
 
             // Keeps visitors not tied to a year, and year-bound ones only for this millesime.

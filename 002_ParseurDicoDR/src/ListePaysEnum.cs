@@ -515,9 +515,9 @@ namespace ParseurDicoDR
         ePAYS_SERBIE = 242,
         [Display(Name = "OLD_UGANDA")]
         ePAYS_OLD_UGANDA = 243,
-        [Display(Name = "")]
-        ePAYS_ILES_ALAND = 244,
         [Display(Name = "ALAND, ILES")]
+        ePAYS_ILES_ALAND = 244,
+        [Display(Name = "GUERNESEY")]
         ePAYS_GUERNESEY = 245,
         [Display(Name = "ILE DE MAN")]
         ePAYS_ILE_DE_MAN = 246,

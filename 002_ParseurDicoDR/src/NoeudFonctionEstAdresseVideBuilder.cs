@@ -60,7 +60,7 @@ namespace ParseurDicoDR
                     Declaration = declaration,
                     Ecran = ecran,
                     Reference = reference,
-                    Nom = "NoeudFonctionEstRempliAdresse",
+                    Nom = "NoeudFonctionEstAdresseVide",
                     Parametre = parametre,
                     Type = TypeReferenceEnum.Bool
                 };

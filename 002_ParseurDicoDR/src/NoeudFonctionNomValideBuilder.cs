@@ -56,7 +56,7 @@ namespace ParseurDicoDR
                     Reference = reference,
                     Nom = nameof(NoeudFonctionNomValide),
                     Expression = reduction.ObtenirNoeudEnfant(2),
-                    Type = TypeReferenceEnum.Date,
+                    Type = TypeReferenceEnum.Bool,
                 };
             }
             else

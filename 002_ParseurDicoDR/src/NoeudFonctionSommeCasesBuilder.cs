@@ -94,7 +94,7 @@ namespace ParseurDicoDR
                     // Names with no configuration for the declaration are skipped, not reported.
                     if (fournisseurParametrageReferences.ObtenirParametragePourReference(declaration, nomReference, out ParametrageReferenceComplet param))
                     {
-                        //        On traite ici uniquement les references de saisie car les autres sont deja collectionnees par le NoeudFonctionInstanciationReferenceBuilder
+                        // Une reference saisie ou recursive est lue telle quelle, une reference calculee avec sa formule.
                         if (fournisseurParametrageReferences.EstReferenceSaisie(param.Declaration,param.Nom)|| fournisseurParametrageReferences.EstReferenceRecursive(param.Declaration, new List<string>(), param.Nom))
                         {
                             noeudFonctionSommeCases.References.Add(
@@ -111,21 +111,19 @@ namespace ParseurDicoDR
                             // Null is passed for the screen when fetching the compiled formula;
                             // the indexer throws if no Calcul role exists.
                             Dictionary<RoleFormuleEnum, Noeud> formuleCalcul = fournisseurFormulesCompilees.ObtenirFormuleCompileePourReference(param.Declaration,null,param.Nom);
-                            // This assignment is replaced at 934, so the calculated node never
-                            // reaches the caller.
-                            result.Result=new NoeudReferenceCalculee()
+                            noeudFonctionSommeCases.References.Add(new NoeudReferenceCalculee()
                             {
                                 Declaration = param.Declaration,
                                 Ecran = "null",
                                 Reference = param.Nom,
                                 Type = param.Type,
                                 FormuleCalculCompilee = formuleCalcul[RoleFormuleEnum.Calcul],
-                            };
+                            });
                         }
                     }
                 }
 
-                // The returned node holds only input or recursive references.
+                // The returned node holds the input, recursive and calculated references.
                 result.Result = noeudFonctionSommeCases;
             }
             else

@@ -30,8 +30,8 @@ namespace ParseurDicoDR
 
             if (resultat.IsOk)
             {
-                // A successful null result throws here on ToString.
-                return new BundleResult<object> { Result = resultat.Result.ToString() };
+                // A successful null result gives a null text.
+                return new BundleResult<object> { Result = resultat.Result?.ToString() };
             }
 
             return resultat;

@@ -31,8 +31,8 @@ namespace ParseurDicoDR
             if (resultat.IsOk)
             {
                 // Format "dd/MM/yyyy" is strict: "25/12/2019" parses, "25-12-2019" throws
-                // FormatException.
-                return new BundleResult<object>() { Result = DateTime.ParseExact(resultat.Result.ToString(), "dd/MM/yyyy", CultureInfo.InvariantCulture) };
+                // FormatException. A null result gives a null date.
+                return new BundleResult<object>() { Result = resultat.Result == null ? null : (object)DateTime.ParseExact(resultat.Result.ToString(), "dd/MM/yyyy", CultureInfo.InvariantCulture) };
             }
 
             return resultat;

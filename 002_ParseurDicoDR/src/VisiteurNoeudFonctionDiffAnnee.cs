@@ -38,9 +38,9 @@ namespace ParseurDicoDR
                 var date1 = BidouillesOutil.ConertirObjetEnDateTime(date1Result.Result);
                 var date2 = BidouillesOutil.ConertirObjetEnDateTime(date2Result.Result);
                 // Only the calendar years are subtracted, ignoring month and day: 31/12/2020 minus
-                // 01/01/2021 gives -1. The string round trip relies on fr-FR parsing of the
-                // current-culture text.
-                result.Result = DateTime.Parse(date1.ToString(), new CultureInfo("fr-FR")).Year - DateTime.Parse(date2.ToString(), new CultureInfo("fr-FR")).Year;
+                // 01/01/2021 gives -1. The string round trip writes and reads the text in fr-FR,
+                // whatever the current culture.
+                result.Result = DateTime.Parse(date1.ToString(new CultureInfo("fr-FR")), new CultureInfo("fr-FR")).Year - DateTime.Parse(date2.ToString(new CultureInfo("fr-FR")), new CultureInfo("fr-FR")).Year;
             }
 
             return result;

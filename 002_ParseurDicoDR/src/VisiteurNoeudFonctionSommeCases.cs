@@ -61,11 +61,14 @@ namespace ParseurDicoDR
             {
                 BundleResult<object> resultatEvaluateur = evaluateur.Evaluer(reference);
 
-                // A reference whose evaluation fails is skipped silently: its errors are not
-                // copied into the result and it adds nothing.
+                // A reference whose evaluation fails adds nothing, and its errors are copied into
+                // the result.
+                BundleResultOutil.TransfererErreurs(resultatEvaluateur, resultat);
                 if (resultatEvaluateur.IsOk)
                 {
-                    switch (reference.Type)
+                    // Only the data type decides: the kind flags of a calculated reference, from
+                    // Different up, are left out.
+                    switch (reference.Type & (TypeReferenceEnum.Different - 1))
                     {
                         case TypeReferenceEnum.Entier:
                         case TypeReferenceEnum.Decimal:

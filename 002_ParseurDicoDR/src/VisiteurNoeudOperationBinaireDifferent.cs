@@ -57,6 +57,10 @@ namespace ParseurDicoDR
                             // on realise la comparaison de chaine
                             resultat.Result = (!Convert.ToString(resultatEvaluateurGauche.Result, CultureInfo.InvariantCulture).Equals(Convert.ToString(resultatEvaluateurDroit.Result, CultureInfo.InvariantCulture), StringComparison.OrdinalIgnoreCase));
                             break;
+                        case TypeReferenceEnum.Date:
+                            // on compare les dates converties par l'outil commun
+                            resultat.Result = BidouillesOutil.ConertirObjetEnDateTime(resultatEvaluateurGauche.Result) != BidouillesOutil.ConertirObjetEnDateTime(resultatEvaluateurDroit.Result);
+                            break;
                         case TypeReferenceEnum.NonDefini:
                         default:
                             resultat.AjouterErreur(string.Format(CultureInfo.InvariantCulture, "{0}->Visiter : Impossible de déterminer le type du résultat de l'opération en fonction des operandes", this.GetType().Name));

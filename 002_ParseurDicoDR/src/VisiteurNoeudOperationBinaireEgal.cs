@@ -68,6 +68,11 @@ namespace ParseurDicoDR
 							result.Result = Convert.ToString(bundleOperandeGauche.Result, CultureInfo.InvariantCulture).Equals(Convert.ToString(bundleOperandeDroit.Result, CultureInfo.InvariantCulture), StringComparison.OrdinalIgnoreCase);
 							break;
 
+						case TypeReferenceEnum.Date:
+							// Dates are converted by the shared helper before comparison.
+							result.Result = BidouillesOutil.ConertirObjetEnDateTime(bundleOperandeGauche.Result) == BidouillesOutil.ConertirObjetEnDateTime(bundleOperandeDroit.Result);
+							break;
+
 						case TypeReferenceEnum.NonDefini:
 						// Any inferred type not listed above, including a combined one, ends up
 						// here as an error rather than a false result.

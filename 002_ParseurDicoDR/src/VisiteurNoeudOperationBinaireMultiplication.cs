@@ -45,8 +45,8 @@ namespace ParseurDicoDR
 						case TypeReferenceEnum.Entier:
 						case TypeReferenceEnum.Valeur:
 							// The int product is stored for both Entier and Valeur, for example 7
-							// * 6 gives 42. Operands outside the int range make Convert throw.
-							result.Result = Convert.ToInt32(bundleOperandeGauche.Result, CultureInfo.InvariantCulture) * Convert.ToInt32(bundleOperandeDroit.Result, CultureInfo.InvariantCulture);
+							// * 6 gives 42. Operands or a product outside the int range throw.
+							result.Result = checked(Convert.ToInt32(bundleOperandeGauche.Result, CultureInfo.InvariantCulture) * Convert.ToInt32(bundleOperandeDroit.Result, CultureInfo.InvariantCulture));
 							break;
 
 						case TypeReferenceEnum.Decimal:

@@ -29,13 +29,14 @@ namespace ParseurDicoDR
 			NoeudOperationUnaire noeudOpUnaire = noeudAVisiter as NoeudOperationUnaire;
 
             BundleResult<object> bundleEvalOperande = evaluateur.Evaluer(noeudOpUnaire.Operande);
-			// Only a fatal status stops evaluation. Lesser operand errors are not carried into the
+			// Only a fatal status stops evaluation. Lesser operand messages are carried into the
 			// new bundle.
 			if (bundleEvalOperande.Status != NiveauErreurEnum.Fatal)
 			{
 				// Convert.ToBoolean turns a null result into false, so a null operand yields true.
 				// A string other than a boolean literal throws.
 				resultatEvaluation = new BundleResult<object>() { Result = !Convert.ToBoolean(bundleEvalOperande.Result, CultureInfo.InvariantCulture) };
+				BundleResultOutil.TransfererErreurs(bundleEvalOperande, resultatEvaluation);
 			}
 			else
 			{

@@ -28,8 +28,12 @@ namespace ParseurDicoDR
             BundleResult<object> bundleEvalCondition = evaluateur.Evaluer(noeudSimple.Condition);
             BundleResult<object> bundleEvalAlorsSinon = null;
 
-            // No status test is made here, so a fatal condition whose Result is null goes to the
-            // else instruction. A non-bool Result makes the cast throw.
+            // A fatal condition is returned as is, as in the other si forms. A non-bool Result
+            // makes the cast throw.
+            if (bundleEvalCondition.Status == NiveauErreurEnum.Fatal)
+            {
+                return bundleEvalCondition;
+            }
             if (bundleEvalCondition.Result != null && (bool)bundleEvalCondition.Result)
             {
                 bundleEvalAlorsSinon = evaluateur.Evaluer(noeudSimple.InstructionAlors);

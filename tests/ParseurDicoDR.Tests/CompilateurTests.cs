@@ -131,6 +131,9 @@ namespace ParseurDicoDR.Tests
             Assert.IsType<NoeudFonctionDiffAnnee>(Compiler("DiffAnnee(DateReference(); Date(\"01/01/2000\"))"));
             Assert.Equal("DotationAAJ1", Est<NoeudFonction>(Compiler("DotationAAJ1")).Nom);
             Assert.IsType<NoeudFonctionDeclarationProduite>(Compiler("DeclarationProduite(\"2042\")"));
+            // Name checks answer true or false.
+            Assert.Equal(TypeReferenceEnum.Bool, Compiler("NomValide(\"DUPONT\")").Type);
+            Assert.Equal(TypeReferenceEnum.Bool, Compiler("NomInvalide(\"DUPONT\")").Type);
         }
 
         [Fact]
@@ -138,7 +141,7 @@ namespace ParseurDicoDR.Tests
         {
             var lexique = CompilerEnErreur("1 + #");
             Assert.False(lexique.IsOk);
-            Assert.Equal("Formule 1 + # => non compilable; position ligne = 0, colonne = 4", lexique.Erreurs[0].Message);
+            Assert.Equal("Formule 1 + # => erreur lexicale", lexique.Erreurs[0].Message);
 
             var syntaxe = CompilerEnErreur("1 + * 2");
             Assert.Equal("Formule 1 + * 2 => erreur de syntaxe", Assert.Single(syntaxe.Erreurs).Message);
