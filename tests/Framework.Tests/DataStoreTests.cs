@@ -39,6 +39,15 @@ namespace Framework.Tests
         public List<Commande> Commandes { get; set; }
     }
 
+    public class Ligne
+    {
+        public int Id { get; set; }
+
+        public int Code { get; set; }
+
+        public IList<Commande> Commandes { get; set; }
+    }
+
     public interface IClientDataStore
     {
     }
@@ -52,7 +61,20 @@ namespace Framework.Tests
         {
             AjouterMappage(typeof(Client), new Dictionary<string, string> { { "ID_CLIENT", nameof(Client.Id) }, { "NOM_CLIENT", nameof(Client.Nom) } }, new List<string> { nameof(Client.Id) });
             AjouterMappage(typeof(Commande), new Dictionary<string, string> { { "ID_COMMANDE", nameof(Commande.Id) }, { "MONTANT", nameof(Commande.Montant) } }, new List<string> { nameof(Commande.Id) });
+            AjouterMappage(typeof(Ligne), new Dictionary<string, string> { { "ID_LIGNE", nameof(Ligne.Id) }, { "CODE_LIGNE", nameof(Ligne.Code) } }, new List<string> { nameof(Ligne.Id), nameof(Ligne.Code) });
         }
+
+        public BundleResult<IEnumerable<Ligne>> ObtenirLignes() => ObtenirListeModeles<Ligne>(() => ObtenirCommande("SELECT ID AS ID_LIGNE, CODE AS CODE_LIGNE FROM LIGNE"));
+
+        /// <summary>
+        /// A line read by its own mapper, its columns in the order given.
+        /// </summary>
+        public BundleResult<Ligne> ObtenirLigne(int id, string colonnes) => ObtenirModele<Ligne, int>(id, identifiant =>
+        {
+            var commande = ObtenirCommande("SELECT " + colonnes + " FROM LIGNE WHERE ID = @id");
+            AjouterParametreCommande(commande, "@id", AgnosticDbTypeEnum.DbInt, identifiant);
+            return commande;
+        }, lecteur => lecteur.Read() ? ConvertToObject<Ligne>(lecteur) : null);
 
         public BundleResult<IEnumerable<Client>> ObtenirClients() => ObtenirListeModeles<Client>(() => ObtenirCommande(
             "SELECT c.ID AS ID_CLIENT, c.NOM AS NOM_CLIENT, o.ID AS ID_COMMANDE, o.MONTANT FROM CLIENT c LEFT JOIN COMMANDE o ON o.CLIENT_ID = c.ID ORDER BY c.ID, o.ID"));
@@ -97,7 +119,8 @@ namespace Framework.Tests
             {
                 connexion.Open();
                 foreach (var ddl in new[] { "CREATE TABLE CLIENT (ID BIGINT NOT NULL PRIMARY KEY, NOM VARCHAR(50))",
-                                            "CREATE TABLE COMMANDE (ID BIGINT NOT NULL PRIMARY KEY, CLIENT_ID BIGINT NOT NULL, MONTANT DECIMAL(10,2))" })
+                                            "CREATE TABLE COMMANDE (ID BIGINT NOT NULL PRIMARY KEY, CLIENT_ID BIGINT NOT NULL, MONTANT DECIMAL(10,2))",
+                                            "CREATE TABLE LIGNE (ID INTEGER NOT NULL, CODE INTEGER NOT NULL)" })
                 {
                     new FbCommand(ddl, connexion).ExecuteNonQuery();
                 }
@@ -149,6 +172,20 @@ namespace Framework.Tests
             Assert.Equal("Martin", store.ObtenirClient(2).Result.Nom);
             Assert.Null(store.ObtenirClient(3).Result);
             Assert.Equal(2, store.CompterClients());
+        }
+
+        [Fact]
+        public void LesLignesSontLuesSelonLeursClesEtLeursColonnes()
+        {
+            var store = baseFirebird.Store();
+            store.ExecuterRequeteSql(new List<string> { "INSERT INTO LIGNE (ID, CODE) VALUES (1, 1000000000)", "INSERT INTO LIGNE (ID, CODE) VALUES (2, 1000000000)" });
+
+            // Two composite keys that share a large second member stay two lines; the list typed
+            // by its interface is left as it is.
+            Assert.Equal(new[] { 1, 2 }, store.ObtenirLignes().Result.Select(l => l.Id).OrderBy(i => i));
+            // A mapper reads its own columns, whatever the order of an earlier read.
+            Assert.Equal(1000000000, store.ObtenirLigne(1, "ID AS ID_LIGNE, CODE AS CODE_LIGNE").Result.Code);
+            Assert.Equal(1000000000, store.ObtenirLigne(2, "CODE AS CODE_LIGNE, ID AS ID_LIGNE").Result.Code);
         }
 
         [Fact]

@@ -2,8 +2,10 @@ using System;
 using System.Linq;
 using System.Net;
 using System.Threading.Tasks;
+using Framework.Asp.Kestrel.Transport;
 using Framework.Asp.Web.Communication.Annuaire;
 using Framework.Commun;
+using Framework.Commun.Web.Communication.Outil;
 using Framework.Security.Base;
 using Framework.Session;
 using Framework.WebApi;
@@ -11,6 +13,7 @@ using Framework.WebApi.Web.Communication.Annuaire;
 using Framework.WebApi.Web.Communication.Outil;
 using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.Hosting.Server.Features;
+using Microsoft.AspNetCore.Http;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
 using Xunit;
@@ -99,6 +102,17 @@ namespace Framework.Tests
 
                 Assert.True(session.IsOk, string.Join(" | ", session.Erreurs.Select(e => e.Message)));
                 Assert.Equal("Marie|8", session.Result);
+
+                // With the in-memory tool alone, the directory is asked for the in-memory entry.
+                using (var portee = serveur.Services.CreateScope())
+                {
+                    var accesseur = portee.ServiceProvider.GetRequiredService<IValvidexSessionAccessor>();
+                    accesseur.UtilisateurCourant = Marie;
+                    accesseur.ContexteCourant = new ContexteApplicatif { DossierId = 8 };
+                    var memoire = new HttpMemoireApiOutil(serveur.Services.GetRequiredService<TransportMemoireFactory>().TransportCourant, serveur.Services.GetRequiredService<IConfiguration>(), portee.ServiceProvider.GetRequiredService<IHttpContextAccessor>(), accesseur);
+                    var seul = await new HttpValvidexApiOutil(CacheAnnuaireService.Instance, new IHttpApiOutil[] { memoire }).Get<string>("ServiceDeTest", "test/session");
+                    Assert.Equal("Marie|8", seul.Result);
+                }
             }
         }
     }

@@ -225,6 +225,18 @@ namespace Framework.Tests
                 autre.Headers.Add("Origin", "http://autre.test");
                 Assert.False(hote.CreateClient().SendAsync(autre).Result.Headers.Contains("Access-Control-Allow-Origin"));
             }
+
+            // Without configured origins, a call carrying an Origin is served, with no CORS header.
+            var sansOrigine = certificats.Configuration();
+            sansOrigine.Remove("AllowedOrigins:0");
+            using (var hote = new TestServer(new WebHostBuilder().UseConfiguration(new ConfigurationBuilder().AddInMemoryCollection(sansOrigine).Build()).UseStartup<StartupDeTest>()))
+            {
+                var requete = Requete("/test/session");
+                requete.Headers.Add("Origin", "http://autre.test");
+                var reponse = hote.CreateClient().SendAsync(requete).Result;
+                Assert.Equal(HttpStatusCode.OK, reponse.StatusCode);
+                Assert.False(reponse.Headers.Contains("Access-Control-Allow-Origin"));
+            }
         }
 
         [Fact]
@@ -294,7 +306,7 @@ namespace Framework.Tests
             log.LogError(new InvalidOperationException("échec"), "{0}", "script 2");
             log.LogDebug("{0}", "ignoré");
 
-            Assert.Equal(new[] { "I:script 1", "A:a, b", "E:script 2, System.InvalidOperationException: échec" }, service.Messages);
+            Assert.Equal(new[] { "I:script 1", "A:a b", "E:script 2, System.InvalidOperationException: échec" }, service.Messages);
         }
     }
 }

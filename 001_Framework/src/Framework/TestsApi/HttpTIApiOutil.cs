@@ -44,9 +44,13 @@ namespace Framework.TestsApi
 		/// <param name="value"></param>
 		public void LeTestServer(TestServer value)
 		{
-			// A null server is ignored, so any client created earlier stays in use.
+			// A null server is ignored, so any client created earlier stays in use; a new one
+			// replaces and releases the earlier client.
 			if (value != null)
+			{
+				_client?.Dispose();
 				_client = value.CreateClient();
+			}
 		}
 
 		/// <summary>Execute une requete et renvoi une exception à l'utiliseur si il y'en a une coté serveur</summary>

@@ -147,6 +147,12 @@ namespace Framework.WebApi
                                 builder.AllowCredentials();
                             }); 
                     }
+                    else
+                    {
+                        // Without configured origins the policy still exists, for the filter below,
+                        // and allows no origin.
+                        options.AddPolicy(ValvidexCorsPolicy, builder => { });
+                    }
                     
                 }
             });

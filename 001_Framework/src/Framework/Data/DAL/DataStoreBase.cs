@@ -5,6 +5,7 @@ using System.Data;
 using System.Data.Common;
 using System.Globalization;
 using System.Linq;
+using System.Numerics;
 using System.Text.RegularExpressions;
 using System.Transactions;
 using Framework.Commun;
@@ -219,6 +220,9 @@ namespace Framework.Data.DAL
 
         protected T ConvertToObject<T>(IDataReader rd)
         {
+            // The reader comes from the caller's own query: ordinals cached for an earlier reader
+            // do not apply to it.
+            this.dictionnaireTypeIndices.Clear();
             return (T)this.ConvertToObject(rd, typeof(T));
         }
 
@@ -237,9 +241,8 @@ namespace Framework.Data.DAL
                 this.ObtenirProprietes(modele.GetType());
 
             // Properties from the System namespace and enums are skipped as scalars that
-            // ConvertToObject has already set. BaseType is read on each property type, so these
-            // types are expected to have a base type.
-            foreach (KeyValuePair<string, Member> kvp in descriptionDuModele.Value.Where(m => !m.Value.Type.Namespace.Equals("System", StringComparison.OrdinalIgnoreCase) && !m.Value.Type.BaseType.Equals(typeof(Enum))))
+            // ConvertToObject has already set. An interface type has no base type and is kept.
+            foreach (KeyValuePair<string, Member> kvp in descriptionDuModele.Value.Where(m => !m.Value.Type.Namespace.Equals("System", StringComparison.OrdinalIgnoreCase) && m.Value.Type.BaseType != typeof(Enum)))
             {
                 if (kvp.Value.Type.GetInterfaces().Any(i => i.IsGenericType && i.GetGenericTypeDefinition() == typeof(IList<>)))
                 {
@@ -401,7 +404,7 @@ namespace Framework.Data.DAL
 
                 // Properties from the System namespace and enums are treated as scalars. Every
                 // other property is a nested model or a list of them and is walked recursively.
-                foreach (var prop in descriptionDuModele.Value.Where(m => !m.Value.Type.Namespace.Equals("System", StringComparison.OrdinalIgnoreCase) && !m.Value.Type.BaseType.Equals(typeof(Enum))))
+                foreach (var prop in descriptionDuModele.Value.Where(m => !m.Value.Type.Namespace.Equals("System", StringComparison.OrdinalIgnoreCase) && m.Value.Type.BaseType != typeof(Enum)))
                 {
                     if (prop.Value.Type.GetInterfaces().Any(i => i.IsGenericType && i.GetGenericTypeDefinition() == typeof(IList<>)))
                     {
@@ -733,7 +736,7 @@ namespace Framework.Data.DAL
             var leRetour = new BundleResult<bool>();
             leRetour.Result = retourInterne.IsOk;
 
-            for (int i = 0; !leRetour.IsOk && i < retourInterne.Erreurs.Count; i++)
+            for (int i = 0; !retourInterne.IsOk && i < retourInterne.Erreurs.Count; i++)
             {
                 leRetour.AjouterErreur(retourInterne.Erreurs[i].Message);
             }
@@ -883,13 +886,14 @@ namespace Framework.Data.DAL
             KeyValuePair<TypeAccessor, Dictionary<string, Member>> descriptionModele =
                 this.ObtenirProprietes(accessorModele);
 
-            double valeurPrimitive = 0;
+            // Exact arithmetic: a large term does not absorb the smaller ones.
+            BigInteger valeurPrimitive = 0;
             List<string> propsCles = this.memoireMappage.ObtenirListeCles(accessorModele);
 
             foreach (string propCle in propsCles)
             {
                 // GetHashCode is called on the key value, so a null key property throws here.
-                valeurPrimitive += Math.Pow((descriptionModele.Key[modele, propCle].GetHashCode() * 31), (propsCles.IndexOf(propCle) + 1));
+                valeurPrimitive += BigInteger.Pow(new BigInteger(descriptionModele.Key[modele, propCle].GetHashCode()) * 31, (propsCles.IndexOf(propCle) + 1));
             }
 
             return valeurPrimitive.GetHashCode();
@@ -938,11 +942,11 @@ namespace Framework.Data.DAL
                         }
                         else
                         {
-                            // A type without keys gives one object per row, stored under a
-                            // tick-based hash only because the values are kept in a dictionary.
+                            // A type without keys gives one object per row, stored under its row
+                            // number only because the values are kept in a dictionary.
                             obj = (T)this.ConvertToObject(reader, typeof(T));
                             this.CompleterModele(reader, ref obj);
-                            dictionnaireClesObjInstancies.Add(DateTime.Now.Ticks.GetHashCode(), obj);
+                            dictionnaireClesObjInstancies.Add(dictionnaireClesObjInstancies.Count, obj);
                         }
                     }
 
@@ -1143,7 +1147,7 @@ namespace Framework.Data.DAL
                         typeModele.ToString()));
             }
 
-            double valeurPrimitive = 0;
+            BigInteger valeurPrimitive = 0;
 
             TypeAccessor accessorModele = this.memoireMappage.ObtenirTypeAccessor(typeModele);
             KeyValuePair<TypeAccessor, Dictionary<string, Member>> descriptionDuModele = this.ObtenirProprietes(accessorModele);
@@ -1188,8 +1192,8 @@ namespace Framework.Data.DAL
                     {
                         // The value is raised to the key's position in the key list, so the order
                         // of the keys changes the result. This must match ObtenirHashCode.
-                        valeurPrimitive += Math.Pow(
-                            reader.GetValue(kvp.Key).GetHashCode() * 31,
+                        valeurPrimitive += BigInteger.Pow(
+                            new BigInteger(reader.GetValue(kvp.Key).GetHashCode()) * 31,
                             (this.memoireMappage.ObtenirListeCles(accessorModele).IndexOf(cle) + 1));
                     }
                 }

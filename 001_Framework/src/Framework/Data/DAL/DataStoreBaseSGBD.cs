@@ -240,10 +240,11 @@ namespace Framework.Data.DAL
                 // The referenced model must already have been inserted with
                 // ObtenirCommandeInsertWithIDTechniqueInternal earlier in the same session's
                 // lifetime of the temporary table. Otherwise the subquery yields NULL.
-                string paramReferenceModeleReference = String.Format(CultureInfo.InvariantCulture, @" (SELECT ID FROM {0} WHERE UID = '{1}')", TableMapping, modeleReference.UID.ToString());
-                // Textual replace: a parameter name that is a prefix of another, such as @ref and
-                // @ref2, is also replaced inside the longer name.
-                sqlCommand.CommandText = sqlCommand.CommandText.Replace(nomParametre, paramReferenceModeleReference, StringComparison.OrdinalIgnoreCase);
+                // Only the referenced model's own 'id' row is read: its UID may also carry the rows
+                // of its own references.
+                string paramReferenceModeleReference = String.Format(CultureInfo.InvariantCulture, @" (SELECT ID FROM {0} WHERE UID = '{1}' AND propertyname = 'id')", TableMapping, modeleReference.UID.ToString());
+                // The parameter name is replaced as a whole word, so @ref leaves @ref2 untouched.
+                sqlCommand.CommandText = Regex.Replace(sqlCommand.CommandText, Regex.Escape(nomParametre) + @"(?!\w)", m => paramReferenceModeleReference, RegexOptions.IgnoreCase);
 
                 // The appended insert repeats the subquery instead of reading a variable, so it
                 // records whatever ID the mapping holds when it runs. Quotes in propertyName are
@@ -423,18 +424,17 @@ namespace Framework.Data.DAL
         }
 
         /// <summary>
-        /// Several mappings are approximations: DbBigInt goes to Long, DbBit to Char, DbFloat to
-        /// Decimal, DbDateTime2 to Date, and DbBinary to BFile. Unsupported types throw instead of
-        /// picking a fallback.
+        /// Several mappings are approximations: DbBit goes to Char, DbFloat to Decimal and
+        /// DbDateTime2 to Date. Unsupported types throw instead of picking a fallback.
         /// </summary>
         static OracleDbType ObtenirOracleTypeDbReel(AgnosticDbTypeEnum typeSource)
         {
             switch (typeSource)
             {
                 case AgnosticDbTypeEnum.DbBigInt:
-                    return OracleDbType.Long;
+                    return OracleDbType.Int64;
                 case AgnosticDbTypeEnum.DbBinary:
-                    return OracleDbType.BFile;
+                    return OracleDbType.Raw;
                 case AgnosticDbTypeEnum.DbBit:
                     return OracleDbType.Char;
                 case AgnosticDbTypeEnum.DbChar:
@@ -566,7 +566,7 @@ namespace Framework.Data.DAL
                 case AgnosticDbTypeEnum.DbTime:
                     return FbDbType.Time;
                 case AgnosticDbTypeEnum.DbDateTime2:
-                    return FbDbType.Time;
+                    return FbDbType.TimeStamp;
                 case AgnosticDbTypeEnum.DbDateTimeOffset:
                     throw new ArgumentOutOfRangeException(String.Format(CultureInfo.InvariantCulture, "Type non connu en firebird {0}", typeSource.ToString()));
                 default:

@@ -2,6 +2,7 @@ using Framework.Commun.Monitoring;
 using DbUp.Engine.Output;
 using Microsoft.Extensions.Configuration;
 using System;
+using System.Globalization;
 using System.Linq;
 
 namespace Framework.Data.Migrations
@@ -35,28 +36,29 @@ namespace Framework.Data.Migrations
         }
 
         /// <summary>
-        /// The format string is ignored; only the non-null arguments are logged, joined by ", ".
+        /// The message is the format filled with its arguments, or the format itself when there
+        /// are none.
         /// </summary>
         public void LogError(string format, params object[] args)
         {
-            LogFormate(args, loggingService.LoguerErreur);
+            LogFormate(format, args, loggingService.LoguerErreur);
         }
         
 
         public void LogInformation(string format, params object[] args)
         {
-            LogFormate(args, loggingService.LoguerInformation);
+            LogFormate(format, args, loggingService.LoguerInformation);
         }
 
 
         public void LogWarning(string format, params object[] args)
         {
-            LogFormate(args, loggingService.LoguerAvertissement);
+            LogFormate(format, args, loggingService.LoguerAvertissement);
         }
 
         public void LogError(Exception ex, string format, params object[] args)
         {
-            LogFormate((args ?? new object[0]).Append(ex).ToArray(), loggingService.LoguerErreur);
+            LogFormate(format, args, message => loggingService.LoguerErreur(message + ", " + ex));
         }
 
         // The legacy service has no trace or debug level: these messages are not logged.
@@ -68,15 +70,10 @@ namespace Framework.Data.Migrations
         {
         }
 
-        private static void LogFormate(object[] args, Action<string> logVALVIDEX)
+        private static void LogFormate(string format, object[] args, Action<string> logVALVIDEX)
         {
-            // With no arguments nothing is logged, even if the format string holds the full
-            // message.
-            if (args == null) return;
-            if (args.Count() == 0) return;
             SafeLog(
-                string.Join(", ",
-                    args.Where(arg => arg != null).ToList().ConvertAll(arg => arg.ToString())),
+                args == null || args.Length == 0 ? format : string.Format(CultureInfo.InvariantCulture, format, args),
                 logVALVIDEX);
 
         }

@@ -13,11 +13,7 @@ namespace Framework.Data.Migrations
         /// Lookup ignores case, so "tech" and "TECH" get the same priority.
         /// </summary>
         private static readonly Dictionary<string, int> DicoSchemaValue = new Dictionary<string, int>(System.StringComparer.OrdinalIgnoreCase) {{SchemaTech, 1}, {SchemaGis, 2}};
-        /// <summary>
-        /// The last dot is unescaped and matches any character, so "1.2x3" is accepted as a
-        /// version.
-        /// </summary>
-        private const string _version = @"\d+\.\d+.\d+";
+        private const string _version = @"\d+\.\d+\.\d+";
 
         internal const string SCHEMA = "schema";
         internal const string VERSION = "version";
@@ -33,7 +29,7 @@ namespace Framework.Data.Migrations
         /// </summary>
         private const string NOM = @"\w[\w ]+";
         private static string CavenaContraintes => $@"(?<{CONTRAINTES}>(?<{CONTRAINTE}>{CavenaContrainte})+)?";
-        private static string CavenaContrainte => $@"\[(?<{SCHEMACONTRAINTE}>\w+)=(?<{VERSIONCONTRAINTE}>\d+\.\d+.\d+)\]" + WHITE;
+        private static string CavenaContrainte => $@"\[(?<{SCHEMACONTRAINTE}>\w+)=(?<{VERSIONCONTRAINTE}>\d+\.\d+\.\d+)\]" + WHITE;
 
         //RG001                               racine  [Name]                                   [Version]                      [Ordre]                       [contraintes]   Nom        ".sql"
         internal static string RG001CavenaNomScript => "^" + $@"\[(?<{SCHEMA}>\w+)\]" + WHITE + $@"\[(?<{VERSION}>{_version})\]" + WHITE+$@"\[(?<{ORDRE}>\d+)\]" + WHITE + CavenaContraintes + NOM + @"\.sql" +"$";

@@ -50,8 +50,8 @@ namespace Framework.Asp.Kestrel.Transport
         }
 
         /// <summary>
-        /// Returns an empty string if sending or receiving throws, so a failure looks the same as
-        /// an empty response. Text read before the failure is discarded.
+        /// Returns an empty string if the connection is aborted, disposed or fails with an
+        /// IOException; any other failure is thrown as an IOException.
         /// </summary>
         public async Task<string> EnvoyerRequete(string rawRequeteHttp)
         {
@@ -66,7 +66,7 @@ namespace Framework.Asp.Kestrel.Transport
             catch (IOException) { }
             catch (Exception ex) 
             { 
-                var ioEx = new IOException(ex.Message, ex);
+                throw new IOException(ex.Message, ex);
             }
 
             return resultat;
@@ -81,8 +81,8 @@ namespace Framework.Asp.Kestrel.Transport
         }
 
         /// <summary>
-        /// Reads in 128-char chunks and stops at end of stream or after the first short read. For
-        /// example, 300 chars arrive as reads of 128 + 128 + 44, and the loop ends after the 44.
+        /// Reads in 128-char chunks until the end of stream, which the server reaches when it
+        /// closes the connection after its response (Connection: close).
         /// </summary>
         private async Task<string> Reception()
         {
@@ -104,7 +104,7 @@ namespace Framework.Asp.Kestrel.Transport
                     }
                     resultat.Append(actual, 0, c);
                 }
-                while (c == expectedLength);
+                while (c > 0);
             }
             catch (TimeoutException ex) when (offset != 0)
             {

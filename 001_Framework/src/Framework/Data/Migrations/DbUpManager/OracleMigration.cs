@@ -17,10 +17,11 @@ namespace Framework.Data.Migrations.DbUpManager
         }
 
         /// <summary>
-        /// Builds one IF NOT EXISTS / CREATE SCHEMA block per schema, joined by new lines.
+        /// Builds one PL/SQL block: an Oracle schema is a user, created without authentication
+        /// when no user of that name exists.
         /// </summary>
         protected override string CommandTextCreateSchemaIfNotExists(IEnumerable<string> schemas) =>
-            $"{string.Join(System.Environment.NewLine, schemas.Select(s => $"IF NOT EXISTS(SELECT name FROM sys.schemas WHERE name like '{EchapperLitteral(s)}')" + System.Environment.NewLine + $"EXEC('CREATE SCHEMA {EchapperLitteral(QuoterIdentifiant(s))}')"))};";
+            $"DECLARE n NUMBER;{System.Environment.NewLine}BEGIN{System.Environment.NewLine}{string.Join(System.Environment.NewLine, schemas.Select(s => $"SELECT COUNT(*) INTO n FROM all_users WHERE username = UPPER('{EchapperLitteral(s)}');" + System.Environment.NewLine + $"IF n = 0 THEN EXECUTE IMMEDIATE 'CREATE USER ' || DBMS_ASSERT.SIMPLE_SQL_NAME('{EchapperLitteral(s)}') || ' NO AUTHENTICATION'; END IF;"))}{System.Environment.NewLine}END;";
             
         
 

@@ -41,21 +41,20 @@ namespace Valvidex.Framework.Commun.Monitoring
                 telemetryState.Add("VALVIDEX_UserGuidTenant", valvidexSessionAccessor.UtilisateurCourant?.GuidTenant);
 
             }
-            // GetValueOrDefault turns a missing id into 0. The entry is added whenever a context
-            // exists, so ContexteApplicatif.Empty reports "0".
-            if (valvidexSessionAccessor.ContexteCourant?.DossierId.GetValueOrDefault() != null)
+            // An id is reported only when the context holds one.
+            if (valvidexSessionAccessor.ContexteCourant?.DossierId != null)
             {
                 telemetryState.Add("VALVIDEX_DossierId", valvidexSessionAccessor.ContexteCourant?.DossierId.GetValueOrDefault().ToString(CultureInfo.InvariantCulture));
             }
-            if (valvidexSessionAccessor.ContexteCourant?.MissionId.GetValueOrDefault() != null)
+            if (valvidexSessionAccessor.ContexteCourant?.MissionId != null)
             {
                 telemetryState.Add("VALVIDEX_MissionId", valvidexSessionAccessor.ContexteCourant?.MissionId.GetValueOrDefault().ToString(CultureInfo.InvariantCulture));
             }
-            if (valvidexSessionAccessor.ContexteCourant?.ProjetId.GetValueOrDefault() != null)
+            if (valvidexSessionAccessor.ContexteCourant?.ProjetId != null)
             {
                 telemetryState.Add("VALVIDEX_ProjetId", valvidexSessionAccessor.ContexteCourant?.ProjetId.GetValueOrDefault().ToString(CultureInfo.InvariantCulture));
             }
-            if (valvidexSessionAccessor.ContexteCourant?.FicheClientId.GetValueOrDefault() != null)
+            if (valvidexSessionAccessor.ContexteCourant?.FicheClientId != null)
             {
                 telemetryState.Add("VALVIDEX_FicheClientId", valvidexSessionAccessor.ContexteCourant?.FicheClientId.GetValueOrDefault().ToString(CultureInfo.InvariantCulture));
             }

@@ -39,12 +39,18 @@ namespace Valvidex.Framework.System.Hosting
         }
 
         /// <summary>
-        /// The enumeration is not done under the lock. An Add or Remove during StopAll or StartAll
-        /// makes the enumerator throw.
+        /// Enumerates a copy taken under the lock, so an Add or Remove during StopAll or StartAll
+        /// does not disturb it.
         /// </summary>
-        public IEnumerator<PeriodicBackgroundService> GetEnumerator() => services.GetEnumerator();
+        public IEnumerator<PeriodicBackgroundService> GetEnumerator()
+        {
+            lock (lockServices)
+            {
+                return new List<PeriodicBackgroundService>(services).GetEnumerator();
+            }
+        }
 
-        IEnumerator IEnumerable.GetEnumerator() => services.GetEnumerator();
+        IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
 
         /// <summary>
         /// Permet d'arreter l'execution des jobs de fond découlant de <see cref="PeriodicBackgroundService"/>

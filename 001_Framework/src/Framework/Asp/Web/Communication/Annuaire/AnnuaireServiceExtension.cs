@@ -18,7 +18,17 @@ namespace Framework.Asp.Web.Communication.Annuaire
             // the scan are not visited.
             foreach (var assembly in AppDomain.CurrentDomain.GetNotMicrosoftOrSystemAssemblies().ToArray())
             {
-                foreach (var type in assembly.GetTypes())
+                // Types whose dependencies cannot be loaded are left out; the others are scanned.
+                Type[] types;
+                try
+                {
+                    types = assembly.GetTypes();
+                }
+                catch (ReflectionTypeLoadException e)
+                {
+                    types = e.Types.Where(t => t != null).ToArray();
+                }
+                foreach (var type in types)
                 {
                     // Only subclasses register; the base controller itself has no service name and
                     // is skipped.

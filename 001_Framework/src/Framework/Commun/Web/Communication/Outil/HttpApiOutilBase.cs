@@ -65,10 +65,8 @@ namespace Framework.Commun.Web.Communication.Outil
             {
                 aiConf = new TelemetryConfiguration { DisableTelemetry = true };
             }
-            using (aiConf)
-            {
-                TelemetryCliente = new TelemetryClient(aiConf);
-            }
+            // The configuration lives as long as the client that sends through it.
+            TelemetryCliente = new TelemetryClient(aiConf);
             this.configuration = configuration;
             HttpContextAccessor = httpContextAccessor;
             this.valvidexSessionAccessor = valvidexSessionAccessor;

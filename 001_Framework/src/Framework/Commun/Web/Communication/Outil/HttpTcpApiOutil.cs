@@ -99,8 +99,8 @@ namespace Framework.Commun.Web.Communication.Outil
         }
 
         /// <summary>
-        /// Values are added without URL encoding. Example: ("a","1"),("b","2") gives
-        /// "route?a=1&amp;b=2". The code assumes pRoute has no query string yet.
+        /// Values are URL-encoded. Example: ("a","1"),("b","x y") gives "route?a=1&amp;b=x%20y".
+        /// The code assumes pRoute has no query string yet.
         /// </summary>
         internal static string ConstruireRoute(string pRoute, params Tuple<string, string>[] pParams)
         {
@@ -112,7 +112,7 @@ namespace Framework.Commun.Web.Communication.Outil
                 foreach (var item in pParams)
                 {
                     sb.Append(premier ? "?" : "&");
-                    sb.Append(item.Item1 + "=" + item.Item2);
+                    sb.Append(item.Item1 + "=" + Uri.EscapeDataString(item.Item2 ?? string.Empty));
                     premier = false;
                 }
             }

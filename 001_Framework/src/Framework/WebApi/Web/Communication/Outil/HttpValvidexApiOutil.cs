@@ -238,6 +238,7 @@ namespace Framework.WebApi.Web.Communication.Outil
                         return Annuaire.Obtient(nomService, PreferedTypeTransport) ?? Annuaire.Obtient(nomService);
                     }
                 case TypeTransportEnum.Tcp:
+                case TypeTransportEnum.Memoire:
                 case TypeTransportEnum.Unix:
                 case TypeTransportEnum.TestServer:
                     {
