@@ -58,6 +58,7 @@ namespace ParseurDicoDR
             Parseur.Open(ref formuleCorrigee);
 
             bool done = false;
+            bool erreurAnalyse = false;
             while (!done)
             {
                 ParseMessage result = Parseur.Parse();
@@ -95,15 +96,15 @@ namespace ParseurDicoDR
                     // reduced before them.
                     case ParseMessage.GroupError:
                     case ParseMessage.InternalError:
-                        constructionResult = new BundleResult<Noeud>();
-                        constructionResult.AjouterErreur(string.Format(CultureInfo.CurrentCulture, "Formule {0} => non compilable; position ligne = {1}, colonne = {2}", formule, Parseur.CurrentPosition().Line, Parseur.CurrentPosition().Column));
-                        return constructionResult;
+                        erreurAnalyse = true;
+                        done = true;
+                        break;
                 }
             }
 
-            // Without a root reduction the formula is reported as not compilable, with the
-            // parser's current line and column.
-            if (Parseur.CurrentReduction == null)
+            // Without a root reduction, or after a group or internal error, the formula is reported
+            // as not compilable, with the parser's current line and column.
+            if (erreurAnalyse || Parseur.CurrentReduction == null)
             {
                 constructionResult = new BundleResult<Noeud>();
                 constructionResult.AjouterErreur(string.Format(CultureInfo.CurrentCulture, "Formule {0} => non compilable; position ligne = {1}, colonne = {2}", formule, Parseur.CurrentPosition().Line, Parseur.CurrentPosition().Column));

@@ -36,8 +36,11 @@ namespace SELDANIX.Anomalies.Implementations
 			if (!criteresCharges.Contains(critereString))
 			{
 				var valeursCrud = dataStoreCrud.ObtenirListeRacineCrud(critereString);
-				if (valeursCrud.IsOk && criteresCharges.Add(critereString))
+				if (valeursCrud.IsOk)
+				{
+					criteresCharges.Add(critereString);
 					valeursCrud.Result.ForEach(r => MemoriserValeur(r));
+				}
 			}
 		}
 

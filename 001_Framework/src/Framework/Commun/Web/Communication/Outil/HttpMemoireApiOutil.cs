@@ -107,13 +107,8 @@ namespace Framework.Commun.Web.Communication.Outil
 
                 using (var connexion = transport.CreerNouvelleConnexion())
                 {
+                    // La connexion lit la réponse jusqu'à sa fermeture par le serveur (Connection: close).
                     var reponse = await connexion.EnvoyerRequete(texte.ToString()).ConfigureAwait(false);
-                    // La réponse peut arriver en plusieurs fois : on relit jusqu'à la fin du corps annoncé.
-                    for (string suite = null; !EstComplete(reponse) && suite != string.Empty;)
-                    {
-                        suite = await connexion.EnvoyerRequete(string.Empty).ConfigureAwait(false);
-                        reponse += suite;
-                    }
                     return Lire(reponse, request);
                 }
             }
@@ -130,20 +125,6 @@ namespace Framework.Commun.Web.Communication.Outil
                     else resultat.Append("\\u").Append(((int)c).ToString("x4", CultureInfo.InvariantCulture));
                 }
                 return resultat.ToString();
-            }
-
-            private static bool EstComplete(string reponse)
-            {
-                int fin = reponse.IndexOf("\r\n\r\n", StringComparison.Ordinal);
-                if (fin < 0) return false;
-                string entetes = reponse.Substring(0, fin);
-                string corps = reponse.Substring(fin + 4);
-                if (entetes.IndexOf("Transfer-Encoding: chunked", StringComparison.OrdinalIgnoreCase) >= 0)
-                {
-                    return corps.EndsWith("0\r\n\r\n", StringComparison.Ordinal);
-                }
-                var longueur = entetes.Split("\r\n").FirstOrDefault(l => l.StartsWith("Content-Length:", StringComparison.OrdinalIgnoreCase));
-                return longueur == null || Encoding.UTF8.GetByteCount(corps) >= int.Parse(longueur.Substring(15).Trim(), CultureInfo.InvariantCulture);
             }
 
             private static HttpResponseMessage Lire(string reponse, HttpRequestMessage request)
