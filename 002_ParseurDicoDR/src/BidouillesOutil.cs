@@ -311,9 +311,9 @@ namespace ParseurDicoDR
         {
             get
             {
-                if (dicoPays.Count == 0)
+                lock (dicoPays)
                 {
-                    lock (dicoPays)
+                    if (dicoPays.Count == 0)
                     {
                         for (var codePays = ListePaysEnum.ePAYS_AFGHANISTAN; (int)codePays < 268; codePays = (ListePaysEnum)((int)codePays + 1))
                         {

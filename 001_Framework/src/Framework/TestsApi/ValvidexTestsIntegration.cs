@@ -283,6 +283,7 @@ namespace Framework.TestsApi
             {
                 CacheAnnuaireService.Instance.DesinscrireService(serviceAndUri.Item1, serviceAndUri.Item2, TypeTransportEnum.TestServer);
             }
+            listServices.Clear();
 
             _apiOutilInterne?.Dispose();
             _server?.Dispose();
