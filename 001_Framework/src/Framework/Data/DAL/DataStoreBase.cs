@@ -255,7 +255,7 @@ namespace Framework.Data.DAL
                         if (descriptionDuModele.Key[modele, kvp.Value.Name] == null)
                         {
                             Type tObject = typeof(List<>).MakeGenericType(typeItemListe);
-                            descriptionDuModele.Key[modele, kvp.Value.Name] = (object)Activator.CreateInstance(tObject);
+                            descriptionDuModele.Key[modele, kvp.Value.Name] = Activator.CreateInstance(tObject);
                         }
 
                         // List children are only added when the item type has keys. Without keys
@@ -294,7 +294,7 @@ namespace Framework.Data.DAL
                                 itemProprieteTrouvee = this.ConvertToObject(reader, typeDeListePourColPropName);
                                 if (itemProprieteTrouvee != null)
                                 {
-                                    ((object)descriptionDuModele.Key[modele, kvp.Value.Name]).GetType()
+                                    descriptionDuModele.Key[modele, kvp.Value.Name].GetType()
                             .GetMethod("Add")
                             .Invoke(descriptionDuModele.Key[modele, kvp.Value.Name], new[] { itemProprieteTrouvee });
                                 }
@@ -417,7 +417,7 @@ namespace Framework.Data.DAL
                             if (descriptionDuModele.Key[modele, prop.Value.Name] == null)
                             {
                                 Type tObject = typeof(List<>).MakeGenericType(typeItemListe);
-                                descriptionDuModele.Key[modele, prop.Value.Name] = (object)Activator.CreateInstance(tObject);
+                                descriptionDuModele.Key[modele, prop.Value.Name] = Activator.CreateInstance(tObject);
                             }
 
                             dynamic listePourColProp = descriptionDuModele.Key[modele, prop.Value.Name];

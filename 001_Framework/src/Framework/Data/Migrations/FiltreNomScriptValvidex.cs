@@ -22,9 +22,9 @@ namespace Framework.Data.Migrations
         }
 
         /// <summary>
-        /// Only NotSet, or any value below 1, counts as strict for the dependency check.
+        /// Only NotSet, or any value below IgnorerScriptsNonConformes, counts as strict for the dependency check.
         /// </summary>
-        private bool EstStricte => (int) seuilDeTolerance < 1;
+        private bool EstStricte => seuilDeTolerance < SeuilDeToleranceEnum.IgnorerScriptsNonConformes;
 
         public IEnumerable<SqlScript> Filter(IEnumerable<SqlScript> sorted, HashSet<string> executedScriptNames, ScriptNameComparer comparer)
         {

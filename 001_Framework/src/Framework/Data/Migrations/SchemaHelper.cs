@@ -16,13 +16,12 @@ namespace Framework.Data.Migrations
         {
             // Yields nothing for a null or empty input.
             if (scripts == null || !scripts.Any()) yield break;
-            using (IEnumerator<string> enumerator = scripts.GetEnumerator())
-                while (enumerator.MoveNext())
-                {
-                    string schema = ScriptsRules.GetSchema(enumerator.Current);
-                    if (string.IsNullOrEmpty(schema)) continue;
-                    yield return schema;
-                }
+            foreach (string script in scripts)
+            {
+                string schema = ScriptsRules.GetSchema(script);
+                if (string.IsNullOrEmpty(schema)) continue;
+                yield return schema;
+            }
         }
 
         /// <summary>
