@@ -133,12 +133,12 @@ namespace Framework.Commun.Web.Communication.Outil
             // valvidexSessionAccessor is required; a null accessor throws on this line.
             if (valvidexSessionAccessor.ContexteCourant != null)
             {
-                AddHeaderIfNotExist(headers, "Valvidex_Contexte", Framework.WebApi.Session.HttpContexteApplicatifHelper.CreateHeaderContexteApplicatif(valvidexSessionAccessor.ContexteCourant));
+                AddHeaderIfNotExist(headers, Framework.WebApi.Session.HttpContexteApplicatifHelper.HeaderContexteApplicatif, Framework.WebApi.Session.HttpContexteApplicatifHelper.CreateHeaderContexteApplicatif(valvidexSessionAccessor.ContexteCourant));
                 AddHeaderIfNotExist(headers, Framework.WebApi.Session.HttpContexteApplicatifHelper.HeaderContexteApplicatifSignature, Framework.WebApi.Session.HttpContexteApplicatifHelper.CreateHeaderContexteApplicatifSigned(configuration, valvidexSessionAccessor.ContexteCourant, valvidexSessionAccessor.UtilisateurCourant));
             }
             if (valvidexSessionAccessor.UtilisateurCourant != null)
             {
-                AddHeaderIfNotExist(headers, "Authorization", Framework.WebApi.Security.HttpUtilisateurHelper.CreateAuthentificationToken(configuration, valvidexSessionAccessor.UtilisateurCourant, Framework.Security.TypeCertificatEnum.Correct));
+                AddHeaderIfNotExist(headers, Framework.WebApi.Security.HttpUtilisateurHelper.HeaderKeyAuthorization, Framework.WebApi.Security.HttpUtilisateurHelper.CreateAuthentificationToken(configuration, valvidexSessionAccessor.UtilisateurCourant, Framework.Security.TypeCertificatEnum.Correct));
             }
 
             return headers;
@@ -191,7 +191,6 @@ namespace Framework.Commun.Web.Communication.Outil
                         CopyHeaders(requestMessage.Headers, CreateHeaders(pHeaders));
                         RemplirBody(requestMessage, pBody);
                         var operationHttp = pClient.SendAsync(requestMessage);
-                        DataContractJsonSerializer serializer = new DataContractJsonSerializer(typeof(TOut));
                         HttpResponseMessage reponse = await operationHttp.ConfigureAwait(false);
                         return ReponseMapper<TOut>(reponse);
                     }
