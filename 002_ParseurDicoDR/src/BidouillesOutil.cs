@@ -86,7 +86,7 @@ namespace ParseurDicoDR
             }
             else
             {
-                dateFinResult = (object)objetAConvertir;
+                dateFinResult = objetAConvertir;
             }
 
             var resultConversion = Convert.ToDateTime(dateFinResult ?? dateParDefaut, CultureInfo.InvariantCulture);
@@ -315,7 +315,7 @@ namespace ParseurDicoDR
                 {
                     if (dicoPays.Count == 0)
                     {
-                        for (var codePays = ListePaysEnum.ePAYS_AFGHANISTAN; (int)codePays < 268; codePays = (ListePaysEnum)((int)codePays + 1))
+                        for (var codePays = ListePaysEnum.ePAYS_AFGHANISTAN; codePays < ListePaysEnum.ePAYS_DERNIER; codePays++)
                         {
                             var name = codePays.GetAttribute<DisplayAttribute>();
                             dicoPays.TryAdd(codePays, name.Name);

@@ -110,9 +110,7 @@ namespace ParseurDicoDR
                 constructionResult.AjouterErreur(string.Format(CultureInfo.CurrentCulture, "Formule {0} => non compilable; position ligne = {1}, colonne = {2}", formule, Parseur.CurrentPosition().Line, Parseur.CurrentPosition().Column));
                 return constructionResult;
             }
-            var bundleResult2 = (Parseur.CurrentReduction as Reduction).Tag as BundleResult<Noeud>;
-
-            return bundleResult2;
+            return (Parseur.CurrentReduction as Reduction).Tag as BundleResult<Noeud>;
         }
 
         private readonly IEnumerable<INoeudBuilder> builders;

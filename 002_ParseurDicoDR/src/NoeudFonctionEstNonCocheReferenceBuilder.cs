@@ -18,8 +18,7 @@ namespace ParseurDicoDR
         public bool SaitConstruire(RuleConstantsEnum regle)
         {
             // Only the parenthesised form is matched; the bare form has its own builder.
-            bool resultat = regle == RuleConstantsEnum.RULE_FONCTIONS_ESTNONCOCHE_LPAREN_RPAREN;
-            return resultat;
+            return regle == RuleConstantsEnum.RULE_FONCTIONS_ESTNONCOCHE_LPAREN_RPAREN;
         }
 
 

@@ -37,8 +37,7 @@ namespace ParseurDicoDR
         public bool SaitConstruire(RuleConstantsEnum regle)
         {
             // Only the parenthesised form is matched.
-            bool resultat = regle == RuleConstantsEnum.RULE_FONCTIONS_ESTREMPLI_LPAREN_RPAREN;
-            return resultat;
+            return regle == RuleConstantsEnum.RULE_FONCTIONS_ESTREMPLI_LPAREN_RPAREN;
         }
 
         /// <summary>
