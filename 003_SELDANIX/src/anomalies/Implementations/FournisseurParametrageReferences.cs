@@ -48,20 +48,20 @@ namespace SELDANIX.Anomalies.Implementations
 			switch (valeur)
 			{
 				case TypeReferenceReelEnum.Calcule:
-					return (TypeReferenceEnum)(TypeReferenceEnum.Different | TypeReferenceEnum.NonDemarrage | TypeReferenceEnum.ReferenceLiaisonHorsTableau);
+					return TypeReferenceEnum.Different | TypeReferenceEnum.NonDemarrage | TypeReferenceEnum.ReferenceLiaisonHorsTableau;
 				case TypeReferenceReelEnum.DependantCalculEtEcran:
 				case TypeReferenceReelEnum.DependantCalcule:
-					return (TypeReferenceEnum)(TypeReferenceEnum.ReferenceLiaisonHorsTableau);
+					return TypeReferenceEnum.ReferenceLiaisonHorsTableau;
 				case TypeReferenceReelEnum.DependantCalcules:
-					return (TypeReferenceEnum)(TypeReferenceEnum.Nominative);
+					return TypeReferenceEnum.Nominative;
 				case TypeReferenceReelEnum.DependantEcran:
-					return (TypeReferenceEnum)(TypeReferenceEnum.ReferenceLiaisonHorsTableau);
+					return TypeReferenceEnum.ReferenceLiaisonHorsTableau;
 				case TypeReferenceReelEnum.DependantEcranEtDeclaration:
 				case TypeReferenceReelEnum.DependanteDeclaration:
 				case TypeReferenceReelEnum.DependantNonCalcule:
-					return (TypeReferenceEnum)(TypeReferenceEnum.NonDemarrage | TypeReferenceEnum.ReferenceLiaisonHorsTableau);
+					return TypeReferenceEnum.NonDemarrage | TypeReferenceEnum.ReferenceLiaisonHorsTableau;
 				case TypeReferenceReelEnum.EnErreur:
-					return (TypeReferenceEnum)(TypeReferenceEnum.Deprecie);
+					return TypeReferenceEnum.Deprecie;
 				case TypeReferenceReelEnum.NonApplicable:
 					return TypeReferenceEnum.NonDefini;
 				case TypeReferenceReelEnum.NonValue:
@@ -70,13 +70,13 @@ namespace SELDANIX.Anomalies.Implementations
 				case (TypeReferenceReelEnum)12:
 				case (TypeReferenceReelEnum)13:
 				case (TypeReferenceReelEnum)15:
-					return (TypeReferenceEnum)(TypeReferenceEnum.Tableau);
+					return TypeReferenceEnum.Tableau;
 				case TypeReferenceReelEnum.NonValueEcran:
 					return (TypeReferenceEnum)12;
 				case TypeReferenceReelEnum.ReferenceLien:
-					return (TypeReferenceEnum)TypeReferenceEnum.ReferenceLiaisonHorsTableau;
+					return TypeReferenceEnum.ReferenceLiaisonHorsTableau;
 				case TypeReferenceReelEnum.ReferenceLienGenere:
-					return (TypeReferenceEnum)(TypeReferenceEnum.Tableau | TypeReferenceEnum.TypeSaisie);
+					return TypeReferenceEnum.Tableau | TypeReferenceEnum.TypeSaisie;
 			}
 			return TypeReferenceEnum.NonDefini;
 		}
