@@ -57,8 +57,8 @@ namespace SELDANIX.IHMPAR
             if (encodedText == null || encodedText.Length % 2 != 0) return result;
             for (int t = 0; t < encodedText.Length; t += 2)
             {
-                string HexAti = encodedText[t].ToString() + encodedText[t + 1].ToString();
-                result = result + Convert.ToChar(Convert.ToUInt32(HexAti, 16));
+                string paireHexa = encodedText[t].ToString() + encodedText[t + 1].ToString();
+                result = result + Convert.ToChar(Convert.ToUInt32(paireHexa, 16));
             }
             return result;
         }

@@ -50,7 +50,6 @@ namespace SELDANIX.anomalies.Controllers
                 if (connexionCommunReference != null)
                 {
 	                // sauvegarder la connexion en fichier json
-	                JsonSerializer serialiseur = new JsonSerializer();
 	                System.IO.File.WriteAllText(Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location),"connexionReference.json"), JsonConvert.SerializeObject(connexionCommunReference));
                 }
                 
@@ -93,7 +92,6 @@ namespace SELDANIX.anomalies.Controllers
 					connexionCommunReference.Repertoire = Base64Conversions.DecodeHexa(connexionCommunReference.Repertoire);
 					this.logger.LogInformation("repertoire base commun : {0}", connexionCommunReference.Repertoire);
 					// sauvegarder la connexion en fichier json
-					JsonSerializer serialiseur = new JsonSerializer();
 					System.IO.File.WriteAllText(Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location),"connexionReference.json"), JsonConvert.SerializeObject(connexionCommunReference));
 				}
                 
@@ -135,7 +133,6 @@ namespace SELDANIX.anomalies.Controllers
 			ConnexionCommunReference connexionReference = null;
 			if (System.IO.File.Exists(Path.Combine(dossierAssembly,"connexionReference.json")))
 			{
-				JsonSerializer serialiseur = new JsonSerializer();
 				// lire la connexion reference stockee pour le service d'anomalies
 				connexionReference = JsonConvert.DeserializeObject<ConnexionCommunReference>(System.IO.File.ReadAllText(Path.Combine(dossierAssembly,"connexionReference.json")));
 				this.GenererInformationsConnexion(out var connexionCourante);

@@ -96,7 +96,6 @@ namespace SELDANIX.Anomalies.Implementations
             ConnexionCommunReference connexionCommun = null;
             if (File.Exists(Path.Combine(path, "connexionReference.json")))
             {
-                JsonSerializer js = new JsonSerializer();
                 connexionCommun = JsonConvert.DeserializeObject<ConnexionCommunReference>(File.ReadAllText(Path.Combine(path, "connexionReference.json")));
             }
             serveurCommun = connexionCommun == null ? (string)configuration.GetValue(typeof(string), "serveurCommunReference") : connexionCommun.Serveur;

@@ -20,7 +20,6 @@ namespace SELDANIX.Anomalies.Implementations
                 if (File.Exists(Path.Combine(path, "substitutions.json")))
                 {
                     {
-                        JsonSerializer js = new JsonSerializer();
                         var substitutionsFichier = JsonConvert.DeserializeObject<Dictionary<string, string>>(File.ReadAllText(Path.Combine(path, "substitutions.json")));
                         memoireCorrespondances = new Dictionary<char, string>();
                         foreach (var laSubstitutionTexte in substitutionsFichier)

@@ -21,7 +21,6 @@ namespace SELDANIX.Anomalies.Implementations
             string path = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
             if (File.Exists(Path.Combine(path, chaineRetour)))
             {
-                JsonSerializer js = new JsonSerializer();
                 configurationSurveillance = JsonConvert.DeserializeObject<ConfigurationSurveillance>(File.ReadAllText(Path.Combine(path, chaineRetour)));
 
             }

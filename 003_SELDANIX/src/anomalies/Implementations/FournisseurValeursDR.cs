@@ -216,8 +216,7 @@ namespace SELDANIX.Anomalies.Implementations
 
         public bool InstanceExiste(string nomInstance)
         {
-            var tt = dicoValeursReferences.Keys.Any(c => c.Contains(nomInstance, StringComparison.InvariantCultureIgnoreCase));
-            return tt;
+            return dicoValeursReferences.Keys.Any(c => c.Contains(nomInstance, StringComparison.InvariantCultureIgnoreCase));
         }
 
         public void MemoriserValeur(ReferenceValorisee referenceValorisee)
