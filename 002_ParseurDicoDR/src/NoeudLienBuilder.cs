@@ -46,7 +46,7 @@ namespace ParseurDicoDR
             {
                 // The node keeps the resolved "Declaration.Nom" of the source as its declaration,
                 // not the declaration being parsed, so its value is read from the linked source.
-                var pourOutMemory = String.Concat(parametrageDeclarationSource.Declaration, ".", parametrageDeclarationSource.Nom);
+                var declarationLiee = String.Concat(parametrageDeclarationSource.Declaration, ".", parametrageDeclarationSource.Nom);
                 ParametrageReferenceComplet parametrageDeclarationCible;
                 // The second lookup treats the resolved "Declaration.Nom" as a declaration in its
                 // own right, looking for the target field inside it.
@@ -63,7 +63,7 @@ namespace ParseurDicoDR
                         {
                             resultat.Result = new NoeudReferenceSaisie()
                             {
-                                Declaration = pourOutMemory,
+                                Declaration = declarationLiee,
                                 Reference = referenceSource
                                 , Type = parametrageDeclarationCible.Type
                             };
@@ -75,7 +75,7 @@ namespace ParseurDicoDR
                             Dictionary<RoleFormuleEnum, Noeud> noeuds = fournisseurFormulesCompilees.ObtenirFormuleCompileePourReference(parametrageDeclarationCible.Declaration, null, parametrageDeclarationCible.Nom);
                             resultat.Result = new NoeudReferenceCalculee()
                             {
-                                Declaration = pourOutMemory,
+                                Declaration = declarationLiee,
                                 Reference = referenceSource
                                 ,
                                 Type = parametrageDeclarationCible.Type,
